@@ -14,7 +14,7 @@ namespace CitrusFunctionality
     /// The core citation class; manipulates the individual cites to the proper formatting.
     /// </summary>
     [Serializable]
-    public class Citation : ISerializable
+    public partial class Citation : ISerializable
     {
         /// <summary>
         /// A filler page that is used when we are unaware of page number from the citation

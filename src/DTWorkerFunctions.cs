@@ -4,9 +4,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using Microsoft.Office.Tools;
-using Microsoft.Office.Tools.Ribbon;
-using Microsoft.Office.Tools.Word.Extensions;
 using Microsoft.Office.Interop.Word;
 using Microsoft.VisualBasic;
 using Microsoft.Office.Core;
@@ -14,6 +11,7 @@ using Word = Microsoft.Office.Interop.Word;
 using System.Windows.Forms.Integration;
 using System.Runtime;
 using FindDocumentCites;
+using DTCiteType = FindDocumentCites.CiteType;
 using SimpleFormFramework;
 
 namespace CitrusFunctionality

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 namespace CitrusFunctionality
 {
-    public enum CiteType { managed, unmanaged, suspected, ignored };
+    public enum CiteType { managed, unmanaged, suspected, ignored, recognized };
 
     [ComVisible(true)]
     [Guid("7A7DA209-0A9D-4E77-800F-0D19C82B7807")]

@@ -5,9 +5,6 @@ using Microsoft.Office.Interop.Word;
 
 
 using SimpleFormFramework;
-using Microsoft.Office.Tools;
-using Microsoft.Office.Tools.Ribbon;
-using Microsoft.Office.Tools.Word.Extensions;
 
 namespace CitrusFunctionality
 {

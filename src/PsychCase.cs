@@ -9,7 +9,7 @@ using SimpleFormFramework;
 
 namespace CitrusFunctionality
 {
-    public class PsychCase : PsychCite
+    public partial class PsychCase : PsychCite
     {
         public bool isLooseLeaf;
         public bool isParallel;

@@ -1,7 +1,6 @@
 using System;
 using System.Text.RegularExpressions;
 using SimpleFormFramework;
-using Microsoft.Office.Tools.Ribbon;
 using Microsoft.Office.Interop.Word;
 using Microsoft.VisualBasic;
 

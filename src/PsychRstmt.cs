@@ -1,6 +1,5 @@
 using System.Text.RegularExpressions;
 using SimpleFormFramework;
-using Microsoft.Office.Tools.Ribbon;
 using Microsoft.Office.Interop.Word;
 using Microsoft.VisualBasic;
 

@@ -9,7 +9,7 @@ namespace CitrusFunctionality
     /// <summary>
     /// Object that represents a response to one quote 
     /// </summary>
-    public class Quotation
+    public partial class Quotation
     {
         public const string PAGE_MARKER = "__PAGE";
         public const string PARA_MARKER = "__PARA";

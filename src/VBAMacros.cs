@@ -15,7 +15,7 @@ namespace CitrusFunctionality
     /// Drives the macros in the Citrus template inside Word. Nearly all state is static and shared
     /// by every instance.
     /// </summary>
-    public class VBAMacros
+    public partial class VBAMacros
     {
         public const string CiteNotRecognized = "(No suggestions)";
         public static Microsoft.Office.Interop.Word.Application wdApp;

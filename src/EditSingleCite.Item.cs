@@ -1,0 +1,9 @@
+using System;
+
+namespace CitrusFunctionality
+{
+    public partial class EditSingleCite
+    {
+        private void createCiteListItem(PsychCite cite) { throw new NotImplementedException(); }
+    }
+}
