@@ -173,6 +173,12 @@ namespace CitrusFunctionality
             return citeList;
         }
 
+        /// <summary>Finds the document's cites and shows them in the Check Cite Format window.</summary>
+        public void check_cite_format()
+        {
+            throw new NotImplementedException();
+        }
+
         public static int hasCitrusBookmarks(Range range)
         {
             int count = 0;

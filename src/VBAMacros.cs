@@ -23,7 +23,7 @@ namespace CitrusFunctionality
         public static string citeFormat;
 
         private static LMOInterface logObject = new CitrusFunctionality.LMOInterface();
-        private static LMOInstrumentation lmoI = null;
+        private static LMOInstrumentation lmoI = new LMOInstrumentation();
         
         private static SimpleTextSpinner sts = null;
         public static bool ReadLock;

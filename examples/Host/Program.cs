@@ -1,0 +1,58 @@
+// Example host: plays the word processor's part and no more. It opens the .docx named on the
+// command line in the word-processor stand-in, marks Citrus.dot installed, starts the add-in, runs
+// one command, and prints the document back with its bookmarks, variables and the macros run.
+using System;
+using System.IO;
+using Microsoft.Win32;
+using System.Linq;
+using System.Windows.Forms;
+using CitrusFunctionality;
+using Microsoft.Office.Interop.Word;
+
+static class Program
+{
+    const string Usage = "usage: Host.exe DOCUMENT.docx [ccf | cites | quotes | edit | format NAME | lookup VOL REPORTER PAGE]";
+
+    [STAThread]
+    static int Main(string[] args)
+    {
+        if (args.Length < 1) { Console.Error.WriteLine(Usage); return 2; }
+        // The installer's part: the add-in's data files lie beside it, in the folder InstallDir names.
+        Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\CALROREX\Citrus", "InstallDir", Path.GetDirectoryName(typeof(ThisAddIn).Assembly.Location));
+        var word = new WordApplication();
+        WordDocument doc = word.Open(args[0]);
+        word.InstallAddIn("Citrus.dot");
+        var addIn = new ThisAddIn(word);
+        addIn.ThisAddIn_Startup();
+
+        switch (args.Length > 1 ? args[1] : "")
+        {
+            case "": break;
+            case "ccf": addIn.CheckCiteFormat(); break;
+            case "cites": System.Windows.Forms.Application.Run(addIn.CiteList()); break;
+            case "quotes": addIn.CheckQuotes(); break;
+            case "edit": addIn.EditCite(); break;
+            case "format": addIn.SetCiteFormat(args[2]); System.Windows.Forms.Application.DoEvents(); break;
+            default: Console.Error.WriteLine(Usage); return 2;
+        }
+
+        Console.WriteLine("== main text ==");
+        Console.WriteLine(Show(doc.StoryText(WdStoryType.wdMainTextStory)));
+        foreach (WdStoryType story in new[] { WdStoryType.wdFootnotesStory, WdStoryType.wdEndnotesStory })
+            if (doc.StoryText(story).Length > 0)
+                Console.WriteLine("== " + (story == WdStoryType.wdFootnotesStory ? "footnotes" : "endnotes") + " ==\n" + Show(doc.StoryText(story)));
+        Console.WriteLine("== bookmarks ==");
+        foreach (Bookmark b in doc.Bookmarks) Console.WriteLine(b.Name + ": " + Show(b.Range.Text));
+        Console.WriteLine("== variables ==");
+        foreach (Variable v in doc.Variables) Console.WriteLine(v.Name + " = " + v.Value);
+        Console.WriteLine("== macros run ==");
+        foreach (string m in word.MacrosRun) Console.WriteLine(m);
+        return 0;
+    }
+
+    /// <summary>Paragraph marks as new lines, note reference marks as [n].</summary>
+    static string Show(string text)
+    {
+        return (text ?? "").Replace("\r", "\n").Replace("\u0002", "[n]").TrimEnd('\n');
+    }
+}

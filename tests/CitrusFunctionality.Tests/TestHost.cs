@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using CitrusFunctionality;
+using Microsoft.Office.Interop.Word;
+using Microsoft.Win32;
+
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
+namespace CitrusFunctionality.Tests
+{
+    /// <summary>Plays the host for a test: the installer's InstallDir setting and a document in the
+    /// word-processor stand-in.</summary>
+    static class TestHost
+    {
+        static TestHost()
+        {
+            // The test runner may run a shadow copy; the data files lie beside the original.
+            Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\CALROREX\Citrus", "InstallDir", Path.GetDirectoryName(new Uri(typeof(ThisAddIn).Assembly.CodeBase).LocalPath));
+        }
+
+        /// <summary>A document whose main text is the given paragraphs; it becomes the add-in's.</summary>
+        public static WordDocument Document(WordApplication word, params string[] paragraphs)
+        {
+            WordDocument doc = word.NewDocument();
+            foreach (string p in paragraphs)
+            {
+                doc.AppendText(WdStoryType.wdMainTextStory, p);
+                doc.EndParagraph(WdStoryType.wdMainTextStory);
+            }
+            HandOver(word);
+            return doc;
+        }
+
+        /// <summary>What ThisAddIn_Startup hands over. A method of its own: Mono may run the static
+        /// initializers of the classes a method names when it compiles that method, and the map files
+        /// they read must be installed first.</summary>
+        public static void HandOver(WordApplication word)
+        {
+            VBAMacros.wdApp = word;
+            UserInteraction.wdApp = word;
+            CitrusFunctionality.CheckCiteFormat.wdApp = word;
+        }
+    }
+
+    /// <summary>Answers the modal message boxes a test causes, and keeps what they said.</summary>
+    sealed class Dialogs : IDisposable
+    {
+        public readonly List<string> Seen = new List<string>();
+        private readonly Timer timer = new Timer { Interval = 50 };
+
+        public Dialogs()
+        {
+            timer.Tick += delegate
+            {
+                foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
+                {
+                    // Mono's message box draws its text itself, so its string fields are read too.
+                    Seen.Add(string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
+                        .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)))
+                        .Where(t => !string.IsNullOrEmpty(t))));
+                    f.DialogResult = DialogResult.OK;
+                    f.Close();
+                }
+            };
+            timer.Start();
+        }
+
+        public void Dispose() { timer.Dispose(); }
+    }
+}

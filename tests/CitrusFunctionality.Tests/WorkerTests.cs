@@ -1,0 +1,44 @@
+using System.Linq;
+using Microsoft.Office.Interop.Word;
+using Xunit;
+
+namespace CitrusFunctionality.Tests
+{
+    public class WorkerTests
+    {
+        [Fact]
+        public void ExtractXLinkBuildsTheSearchTermAndPinOfAManagedCite()
+        {
+            string tagged = "<citation._original_string>Roe v. Wade, 410 U.S. 113, 153 (1973)</citation._original_string>"
+                + "<citation.key1>Reporter.Volume</citation.key1><citation.value1>410</citation.value1>"
+                + "<citation.key2>Reporter.Name</citation.key2><citation.value2>U.S.</citation.value2>"
+                + "<citation.key3>Reporter.FirstPage</citation.key3><citation.value3>113</citation.value3>"
+                + "<citation.key4>Reporter.__PinPages.First</citation.key4><citation.value4>153</citation.value4>";
+            string tabName = "", pin;
+
+            string term = new ManagedCiteWorker_Dynamic().extractXLink(tagged, ref tabName, out pin);
+
+            Assert.Equal("410 U.S. 113", term);
+            Assert.Equal(term, tabName);
+            Assert.Equal("153", pin);
+        }
+
+        [Fact]
+        public void ClearDocumentMetadataDeletesOnlyTheListedFieldKindsInTextAndNotes()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "Contents", "Page 7");
+            doc.AddField(WdFieldType.wdFieldTOC, WdStoryType.wdMainTextStory, 0, 8);
+            doc.AddField(WdFieldType.wdFieldEmpty, WdStoryType.wdMainTextStory, 14, 15);
+            doc.AddNote(WdStoryType.wdFootnotesStory, "Entry");
+            Range note = doc.Footnotes[1].Range;
+            doc.AddField(WdFieldType.wdFieldTOAEntry, WdStoryType.wdFootnotesStory, note.Start, note.End);
+
+            new CCFWorker_Dynamic { wdApp = word }.clear_document_metadata();
+
+            Assert.Equal(new[] { WdFieldType.wdFieldEmpty }, doc.Fields.Cast<Field>().Select(f => f.Type).ToArray());
+            Assert.Equal(0, doc.Footnotes[1].Range.Fields.Count);
+            Assert.StartsWith("\r", doc.StoryText(WdStoryType.wdMainTextStory));
+        }
+    }
+}
