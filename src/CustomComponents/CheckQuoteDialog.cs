@@ -4,13 +4,23 @@ using System.Windows.Forms;
 
 namespace CustomComponents
 {
-    /// <summary>The Check Quotes dialog.</summary>
+    /// <summary>
+    /// The Check Quotes dialog. The top box shows the quotation as it is in the document; below,
+    /// the radio buttons choose what Change writes in its place (the suggested quotation, the
+    /// case's own text, or a manual edit), shown in the lower box. When the citation's page does
+    /// not hold the quotation, the suggested citations take the place of the choices. CheckQuotes
+    /// wires the buttons and fills the texts.
+    /// </summary>
     public class CheckQuoteDialog : Form
     {
+        /// <summary>The review filter last chosen; later dialogs start with it.</summary>
         public static object defaultComboBoxSelection;
         public static int HashCodeAssociatedWithOpenDoc;
         public static Color GREEN = Color.Green;
         public static Color RED = Color.Red;
+
+        public const string ALL_QUOTES = "All quotes";
+        public const string CONFLICTING_QUOTES_ONLY = "Conflicting quotes only";
 
         public Button btnNext = new Button();
         public Button btnChange = new Button();
@@ -26,6 +36,7 @@ namespace CustomComponents
         public ListBox lstBx_suggestions = new ListBox();
 
         public string lastButtonClicked;
+        /// <summary>True while the dialog offers suggested citations instead of quotations.</summary>
         public bool editCiteEnabled;
         public string suggestedQuoteTextForTextBox;
         public string manuallyEditableTextForTextBox;
@@ -34,12 +45,139 @@ namespace CustomComponents
         public int currNumber;
         public Size previous_size;
 
-        public void showCitationDoesNotMatchError(bool show) { throw new NotImplementedException(); }
-        public void updateTitleAndQuotationLabel() { throw new NotImplementedException(); }
-        public void clearTextBoxes(bool clearAll) { throw new NotImplementedException(); }
-        public void setTopTextBoxWithQuoteAndCite(string quote, string cite) { throw new NotImplementedException(); }
-        public void enableAllRadioButtonsAndChangeButton() { throw new NotImplementedException(); }
-        public void disableAllRadioButtonsAndChangeButton() { throw new NotImplementedException(); }
-        public void setTitleStartNumberAndMaxAmount(int start, int max) { throw new NotImplementedException(); }
+        private int maxNumber;
+        private Label lblQuotation = new Label();
+        private Label lblReview = new Label();
+        private Label lblInDocument = new Label();
+        private Label lblReplaceWith = new Label();
+        private Label lblCitationError = new Label();
+
+        public CheckQuoteDialog()
+        {
+            Text = "Check Quotes";
+            FormBorderStyle = FormBorderStyle.FixedDialog;
+            MaximizeBox = MinimizeBox = false;
+            ShowInTaskbar = false;
+            StartPosition = FormStartPosition.CenterScreen;
+            ClientSize = new Size(560, 470);
+
+            lblQuotation.SetBounds(12, 14, 250, 20);
+            lblReview.Text = "Review:";
+            lblReview.SetBounds(290, 14, 60, 20);
+            cbBxReview.DropDownStyle = ComboBoxStyle.DropDownList;
+            cbBxReview.Items.AddRange(new object[] { ALL_QUOTES, CONFLICTING_QUOTES_ONLY });
+            cbBxReview.SetBounds(350, 10, 198, 24);
+            if (defaultComboBoxSelection == null)
+            {
+                defaultComboBoxSelection = CONFLICTING_QUOTES_ONLY;
+            }
+            cbBxReview.SelectedItem = defaultComboBoxSelection;
+
+            lblInDocument.Text = "Quotation in the document:";
+            lblInDocument.SetBounds(12, 44, 300, 18);
+            originalQuote_txtBx.ReadOnly = true;
+            originalQuote_txtBx.BackColor = SystemColors.Window;
+            originalQuote_txtBx.SetBounds(12, 64, 536, 110);
+
+            lblReplaceWith.Text = "Replace with:";
+            lblReplaceWith.SetBounds(12, 184, 100, 18);
+            rdBtn_Keep.Text = "Keep and mark";
+            rdBtn_Keep.SetBounds(120, 182, 130, 22);
+            rdBtn_original.Text = "Original";
+            rdBtn_original.SetBounds(255, 182, 100, 22);
+            rdBtn_Manual.Text = "Manual";
+            rdBtn_Manual.SetBounds(360, 182, 100, 22);
+            alteredText_txtBx.SetBounds(12, 208, 536, 200);
+
+            lblCitationError.Text = "The quotation is not on the page the citation gives. Suggested citations:";
+            lblCitationError.ForeColor = RED;
+            lblCitationError.SetBounds(12, 184, 536, 18);
+            lstBx_suggestions.SetBounds(12, 208, 536, 200);
+
+            btnChange.Text = "Change";
+            btnChange.SetBounds(12, 426, 96, 28);
+            btnNext.Text = "Next";
+            btnNext.SetBounds(116, 426, 96, 28);
+            btnUndo.Text = "Undo";
+            btnUndo.Enabled = false;
+            btnUndo.SetBounds(220, 426, 96, 28);
+            btnGetDocument.Text = "Get Document";
+            btnGetDocument.SetBounds(348, 426, 100, 28);
+            restartBtn.Text = "Restart";
+            restartBtn.SetBounds(456, 426, 92, 28);
+
+            Controls.AddRange(new Control[] { lblQuotation, lblReview, cbBxReview, lblInDocument, originalQuote_txtBx,
+                lblReplaceWith, rdBtn_Keep, rdBtn_original, rdBtn_Manual, alteredText_txtBx, lblCitationError, lstBx_suggestions,
+                btnChange, btnNext, btnUndo, btnGetDocument, restartBtn });
+            AcceptButton = btnNext;
+            showCitationDoesNotMatchError(false);
+        }
+
+        /// <summary>Switches between offering suggested citations (true) and quotations (false).</summary>
+        public void showCitationDoesNotMatchError(bool show)
+        {
+            editCiteEnabled = show;
+            lblCitationError.Visible = show;
+            lstBx_suggestions.Visible = show;
+            lblReplaceWith.Visible = !show;
+            rdBtn_Keep.Visible = rdBtn_original.Visible = rdBtn_Manual.Visible = !show;
+            alteredText_txtBx.Visible = !show;
+            lblInDocument.Text = show ? "Quotation and citation in the document:" : "Quotation in the document:";
+            if (show)
+            {
+                btnChange.Enabled = true;
+            }
+        }
+
+        public void updateTitleAndQuotationLabel()
+        {
+            lblQuotation.Text = "Quotation " + currNumber + " of " + maxNumber;
+            Text = "Check Quotes - Quotation " + currNumber + " of " + maxNumber;
+        }
+
+        /// <summary>Empties both text boxes; clearAll also empties the suggested citations and the
+        /// texts kept for the radio buttons.</summary>
+        public void clearTextBoxes(bool clearAll)
+        {
+            originalQuote_txtBx.Clear();
+            alteredText_txtBx.Clear();
+            if (clearAll)
+            {
+                lstBx_suggestions.Items.Clear();
+                suggestedQuoteTextForTextBox = manuallyEditableTextForTextBox = caseTextForTextBox = textFromUserDocForTextBox = "";
+            }
+        }
+
+        public void setTopTextBoxWithQuoteAndCite(string quote, string cite)
+        {
+            originalQuote_txtBx.Clear();
+            originalQuote_txtBx.SelectionColor = originalQuote_txtBx.ForeColor;
+            originalQuote_txtBx.SelectedText = quote;
+            originalQuote_txtBx.SelectionColor = RED;
+            originalQuote_txtBx.SelectedText = cite;
+        }
+
+        public void enableAllRadioButtonsAndChangeButton()
+        {
+            setRadioButtonsAndChangeButtonEnabled(true);
+        }
+
+        public void disableAllRadioButtonsAndChangeButton()
+        {
+            setRadioButtonsAndChangeButtonEnabled(false);
+        }
+
+        private void setRadioButtonsAndChangeButtonEnabled(bool enabled)
+        {
+            rdBtn_Keep.Enabled = rdBtn_original.Enabled = rdBtn_Manual.Enabled = enabled;
+            btnChange.Enabled = enabled;
+        }
+
+        public void setTitleStartNumberAndMaxAmount(int start, int max)
+        {
+            currNumber = start;
+            maxNumber = max;
+            updateTitleAndQuotationLabel();
+        }
     }
 }
