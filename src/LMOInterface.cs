@@ -12,7 +12,7 @@ namespace CitrusFunctionality
     public partial class LMOInterface : ILMOInterface
     {
         static Microsoft.Office.Core.COMAddIn lmoObject = null;
-        static Microsoft.Office.Interop.Word.Application wdApp = null;
+        static Microsoft.Office.Interop.Word.Application wdApp { get { return VBAMacros.wdApp; } }
         static Dictionary<string, string> cache = new Dictionary<string, string>();
         static PsychCase psychCase = new PsychCase();
         static string NoDocumentFound = "No Document Found";

@@ -22,6 +22,8 @@ static class Program
         var word = new WordApplication();
         WordDocument doc = word.Open(args[0]);
         word.InstallAddIn("Citrus.dot");
+        // The case-law service's COM add-in, serving the case files of the folder CITRUS_CASES names.
+        word.RegisterCOMAddIn(LMOInterface.LMOProgId, "Case-law service (stand-in)", new CaseLaw.CaseLawService(Environment.GetEnvironmentVariable("CITRUS_CASES") ?? "examples/cases"));
         var addIn = new ThisAddIn(word);
         addIn.ThisAddIn_Startup();
 
@@ -33,6 +35,7 @@ static class Program
             case "quotes": addIn.CheckQuotes(); break;
             case "edit": addIn.EditCite(); break;
             case "format": addIn.SetCiteFormat(args[2]); System.Windows.Forms.Application.DoEvents(); break;
+            case "lookup": Lookup(args[2], args[3], args[4]); break;
             default: Console.Error.WriteLine(Usage); return 2;
         }
 
@@ -48,6 +51,14 @@ static class Program
         Console.WriteLine("== macros run ==");
         foreach (string m in word.MacrosRun) Console.WriteLine(m);
         return 0;
+    }
+
+    /// <summary>What the template asks through COM: the case record of a cite.</summary>
+    static void Lookup(string volume, string reporter, string page)
+    {
+        string retVal;
+        new LMOInterface().GetDocFromTelbeno(volume, reporter, page, out retVal);
+        Console.WriteLine(retVal);
     }
 
     /// <summary>Paragraph marks as new lines, note reference marks as [n].</summary>
