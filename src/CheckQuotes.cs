@@ -2455,22 +2455,7 @@ namespace CitrusFunctionality
                     {
                         continue;
                     }
-                    switch (oneRes.colorForWord)
-                    {
-                        case Levenshtein.Colors.RED:
-                            rtb.SelectionFont = fBold;
-                            rtb.SelectionColor = CheckQuoteDialog.RED;
-                            break;
-                        case Levenshtein.Colors.GREEN:
-                            rtb.SelectionFont = fBold;
-                            rtb.SelectionColor = CheckQuoteDialog.GREEN;
-                            break;
-                        case Levenshtein.Colors.BLACK:
-                        default:
-                            rtb.SelectionColor = rtb.ForeColor;
-                            rtb.SelectionFont = rtb.Font;
-                            break;
-                    }
+                    int writtenFrom = rtb.TextLength;
                     int newTranslationPoint = theText.IndexOf(text, pointInThrough);
                     bool shouldSelectText = false;
                     int lengthToAdd = 0;
@@ -2499,6 +2484,26 @@ namespace CitrusFunctionality
                             lengthToAdd = 5;
                         }
                     }
+                    // Mono's RichTextBox drops a colour set at the caret, so the text is
+                    // coloured once it is written.
+                    rtb.Select(writtenFrom, rtb.TextLength - writtenFrom);
+                    switch (oneRes.colorForWord)
+                    {
+                        case Levenshtein.Colors.RED:
+                            rtb.SelectionFont = fBold;
+                            rtb.SelectionColor = CheckQuoteDialog.RED;
+                            break;
+                        case Levenshtein.Colors.GREEN:
+                            rtb.SelectionFont = fBold;
+                            rtb.SelectionColor = CheckQuoteDialog.GREEN;
+                            break;
+                        case Levenshtein.Colors.BLACK:
+                        default:
+                            rtb.SelectionColor = rtb.ForeColor;
+                            rtb.SelectionFont = rtb.Font;
+                            break;
+                    }
+                    rtb.Select(rtb.TextLength, 0);
                     if (shouldSelectText)
                     {
                         if (i == scrollToWithin)

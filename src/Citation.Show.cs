@@ -5,6 +5,14 @@ namespace CitrusFunctionality
 {
     public partial class Citation
     {
-        public void showWordCite(Application wdApp, bool flag) { throw new NotImplementedException(); }
+        /// <summary>Selects the cite in the document; with collapse, only puts the cursor at its start.</summary>
+        public void showWordCite(Application wdApp, bool collapse)
+        {
+            if (wdApp == null || this.citeRange == null)
+                return;
+            this.citeRange.Select();
+            if (collapse)
+                wdApp.Selection.SetRange(this.citeRange.Start, this.citeRange.Start);
+        }
     }
 }

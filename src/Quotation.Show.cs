@@ -5,6 +5,14 @@ namespace CitrusFunctionality
 {
     public partial class Quotation
     {
-        public void showWordQuote(Application wdApp, bool flag) { throw new NotImplementedException(); }
+        /// <summary>Selects the quotation in the document; with collapse, only puts the cursor at its start.</summary>
+        public void showWordQuote(Application wdApp, bool collapse)
+        {
+            if (wdApp == null || this.quoteRange == null)
+                return;
+            this.quoteRange.Select();
+            if (collapse)
+                wdApp.Selection.SetRange(this.quoteRange.Start, this.quoteRange.Start);
+        }
     }
 }

@@ -113,6 +113,19 @@ namespace CustomComponents
             showCitationDoesNotMatchError(false);
         }
 
+        /// <summary>
+        /// CheckQuotes shows and hides the dialog before ShowDialog; Mono then shows it modally
+        /// but disabled, so a modal dialog that is shown is enabled again.
+        /// </summary>
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            if (Visible && Modal && !Enabled)
+            {
+                Enabled = true;
+            }
+            base.OnVisibleChanged(e);
+        }
+
         /// <summary>Switches between offering suggested citations (true) and quotations (false).</summary>
         public void showCitationDoesNotMatchError(bool show)
         {
@@ -150,11 +163,10 @@ namespace CustomComponents
 
         public void setTopTextBoxWithQuoteAndCite(string quote, string cite)
         {
-            originalQuote_txtBx.Clear();
-            originalQuote_txtBx.SelectionColor = originalQuote_txtBx.ForeColor;
-            originalQuote_txtBx.SelectedText = quote;
+            originalQuote_txtBx.Text = quote + cite;
+            originalQuote_txtBx.Select(quote.Length, cite.Length);
             originalQuote_txtBx.SelectionColor = RED;
-            originalQuote_txtBx.SelectedText = cite;
+            originalQuote_txtBx.Select(0, 0);
         }
 
         public void enableAllRadioButtonsAndChangeButton()
