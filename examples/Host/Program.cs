@@ -32,7 +32,7 @@ static class Program
             case "cites": System.Windows.Forms.Application.Run(addIn.CiteList()); break;
             case "quotes": addIn.CheckQuotes(); break;
             case "edit": addIn.EditCite(); break;
-            case "format": addIn.SetCiteFormat(args[2]); System.Windows.Forms.Application.DoEvents(); break;
+            case "format": addIn.SetCiteFormat(args[2]); WhileWindowsOpen(); break;
             default: Console.Error.WriteLine(Usage); return 2;
         }
 
@@ -48,6 +48,16 @@ static class Program
         Console.WriteLine("== macros run ==");
         foreach (string m in word.MacrosRun) Console.WriteLine(m);
         return 0;
+    }
+
+    /// <summary>Lets the add-in's windows (the spinner of background work) run until they close.</summary>
+    static void WhileWindowsOpen()
+    {
+        while (System.Windows.Forms.Application.OpenForms.Count > 0)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            System.Threading.Thread.Sleep(20);
+        }
     }
 
     /// <summary>Paragraph marks as new lines, note reference marks as [n].</summary>

@@ -32,5 +32,21 @@ namespace CitrusFunctionality.Tests
             }
             Assert.Empty(word.MacrosRun);
         }
+    
+        [Fact]
+        public void SetCiteFormatRunsTheTemplateMacroWithTheFormatOnTheWholeDocumentThenClosesTheSpinner()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "First.", "Second.");
+
+            new ThisAddIn(word).SetCiteFormat("The Bluebook");
+            var waited = System.Diagnostics.Stopwatch.StartNew();
+            while (System.Windows.Forms.Application.OpenForms.Count > 0 && waited.Elapsed.TotalSeconds < 20)
+                System.Windows.Forms.Application.DoEvents();
+
+            Assert.Equal(0, System.Windows.Forms.Application.OpenForms.Count);
+            Assert.Equal(new[] { "SetJurFrRibbon(The Bluebook)" }, word.MacrosRun);
+            Assert.Equal("First.\rSecond.\r", word.Selection.Text);
+        }
     }
 }
