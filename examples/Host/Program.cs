@@ -34,7 +34,7 @@ static class Program
             case "cites": System.Windows.Forms.Application.Run(addIn.CiteList()); break;
             case "quotes": addIn.CheckQuotes(); break;
             case "edit": addIn.EditCite(); break;
-            case "format": addIn.SetCiteFormat(args[2]); System.Windows.Forms.Application.DoEvents(); break;
+            case "format": addIn.SetCiteFormat(args[2]); WhileWindowsOpen(); break;
             case "lookup": Lookup(args[2], args[3], args[4]); break;
             default: Console.Error.WriteLine(Usage); return 2;
         }
@@ -59,6 +59,16 @@ static class Program
         string retVal;
         new LMOInterface().GetDocFromTelbeno(volume, reporter, page, out retVal);
         Console.WriteLine(retVal);
+    }
+
+    /// <summary>Lets the add-in's windows (the spinner of background work) run until they close.</summary>
+    static void WhileWindowsOpen()
+    {
+        while (System.Windows.Forms.Application.OpenForms.Count > 0)
+        {
+            System.Windows.Forms.Application.DoEvents();
+            System.Threading.Thread.Sleep(20);
+        }
     }
 
     /// <summary>Paragraph marks as new lines, note reference marks as [n].</summary>
