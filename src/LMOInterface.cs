@@ -83,7 +83,7 @@ namespace CitrusFunctionality
                 DateTime d = new DateTime();
                 if (DateTime.TryParse(m.Result("$1"), out d))
                 {
-                    String t1 = Regex.Replace(xmlString, "<DecisionDate>(.+?)</DecisionDate>", "<DecisionDate>" + d.Month.ToString() + "/" + d.Day + "/" + d.Year.ToString() + "</DecisionDate>");
+                    orgString = Regex.Replace(xmlString, "<DecisionDate>(.+?)</DecisionDate>", "<DecisionDate>" + d.Month.ToString() + "/" + d.Day + "/" + d.Year.ToString() + "</DecisionDate>");
                 }
             }
 

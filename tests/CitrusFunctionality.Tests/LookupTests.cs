@@ -26,10 +26,10 @@ namespace CitrusFunctionality.Tests
             lmo.GetDocFromTelbeno("411", "U.S.", "1", out unknown);
 
             Assert.Equal("<Response><Record><Party1>Roe</Party1><Party2>Wade</Party2><Vol>410</Vol><Reporter>U.S.</Reporter><FirstPage>113</FirstPage>"
-                + "<Court>Supreme Court of the United States</Court><DecisionDate>January 22, 1973</DecisionDate><LNI>roe</LNI></Record></Response>", own);
+                + "<Court>Supreme Court of the United States</Court><DecisionDate>1/22/1973</DecisionDate><LNI>roe</LNI></Record></Response>", own);
             // The service knows Doe v. Bolton by its U.S. cite only; its document gives the first page from its star paging.
             Assert.Equal("<Response><Record><Party1>Doe</Party1><Party2>Bolton</Party2><Vol>93</Vol><Reporter>S. Ct.</Reporter><FirstPage>739</FirstPage>"
-                + "<Court>Supreme Court of the United States</Court><DecisionDate>January 22, 1973</DecisionDate><LNI>1234567890987654321</LNI></Record></Response>", parallel);
+                + "<Court>Supreme Court of the United States</Court><DecisionDate>1/22/1973</DecisionDate><LNI>1234567890987654321</LNI></Record></Response>", parallel);
             Assert.Equal("<Response><Record><Party1>*NO*</Party1><Party2></Party2><Vol>411</Vol><Reporter>U.S.</Reporter><FirstPage>*NO*</FirstPage>"
                 + "<Court>*NO*</Court><DecisionDate>*NO*</DecisionDate><LNI>1234567890987654321</LNI></Record></Response>", unknown);
 
