@@ -110,6 +110,10 @@ namespace CustomComponents
                 lblReplaceWith, rdBtn_Keep, rdBtn_original, rdBtn_Manual, alteredText_txtBx, lblCitationError, lstBx_suggestions,
                 btnChange, btnNext, btnUndo, btnGetDocument, restartBtn });
             AcceptButton = btnNext;
+            // Mono's RichTextBox loses the colours written before its window exists, and the
+            // texts are written before the dialog is shown: the windows are made now.
+            IntPtr window = originalQuote_txtBx.Handle;
+            window = alteredText_txtBx.Handle;
             showCitationDoesNotMatchError(false);
         }
 
@@ -124,6 +128,25 @@ namespace CustomComponents
                 Enabled = true;
             }
             base.OnVisibleChanged(e);
+        }
+
+        /// <summary>
+        /// CheckQuotes refreshes the dialog once it has coloured the texts. Mono's RichTextBox
+        /// neither spaces nor wraps a line again when part of it turns bold, and the words run
+        /// into each other; there the texts keep their colours but lose the bold.
+        /// </summary>
+        public override void Refresh()
+        {
+            if (Type.GetType("Mono.Runtime") != null)
+            {
+                foreach (RichTextBox box in new[] { originalQuote_txtBx, alteredText_txtBx })
+                {
+                    box.SelectAll();
+                    box.SelectionFont = box.Font;
+                    box.Select(0, 0);
+                }
+            }
+            base.Refresh();
         }
 
         /// <summary>Switches between offering suggested citations (true) and quotations (false).</summary>

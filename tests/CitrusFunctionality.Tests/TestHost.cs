@@ -50,6 +50,8 @@ namespace CitrusFunctionality.Tests
     sealed class Dialogs : IDisposable
     {
         public readonly List<string> Seen = new List<string>();
+        /// <summary>Asked first about each modal form; true when the test has dealt with it itself.</summary>
+        public Func<Form, bool> Handle = f => false;
         private readonly Timer timer = new Timer { Interval = 50 };
 
         public Dialogs()
@@ -58,6 +60,7 @@ namespace CitrusFunctionality.Tests
             {
                 foreach (Form f in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList())
                 {
+                    if (Handle(f)) continue;
                     // Mono's message box draws its text itself, so its string fields are read too.
                     Seen.Add(string.Join(" ", f.Controls.Cast<Control>().Select(c => c.Text)
                         .Concat(f.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance).Where(x => x.FieldType == typeof(string)).Select(x => (string)x.GetValue(f)))
