@@ -10,18 +10,22 @@ namespace CitrusFunctionality
 {
     public partial class CheckQuotes
     {
+        /// <summary>The CheckQuotes that Restart made, run once the closed dialog has returned.</summary>
+        private static CheckQuotes restartedCheck;
+
         /// <summary>
         /// Prepares a check of the document. Restart closes and disposes the dialog of this
-        /// document and then makes a new CheckQuotes; that one runs the check again at once.
+        /// document, still shown modally, and then makes a new CheckQuotes: that one is run again
+        /// when the dialog has returned.
         /// </summary>
         public CheckQuotes(Word.Document oDoc)
         {
             managedCiteWorker = (ManagedCiteWorker)new DynamicPsychFuncFactory().createInstance("ManagedCiteWorker_Dynamic");
             this.oDoc = oDoc;
             InitializeVariablesCheckForCitrusCites(oDoc.Application);
-            if (cqd != null && cqd.IsDisposed && CheckQuoteDialog.HashCodeAssociatedWithOpenDoc == oDoc.GetHashCode())
+            if (cqd != null && cqd.IsDisposed && cqd.Modal && CheckQuoteDialog.HashCodeAssociatedWithOpenDoc == oDoc.GetHashCode())
             {
-                performQuoteChecking();
+                restartedCheck = this;
             }
         }
 

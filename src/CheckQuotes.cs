@@ -272,7 +272,19 @@ namespace CitrusFunctionality
                 // so the dialog is hidden here even though the start-state code may have made it
                 // visible.
                 cqd.Visible = false;
-                cqd.ShowDialog();
+                // When every quote matches, the start state has already closed the dialog and
+                // said the check is complete.
+                if (!cqd.IsDisposed)
+                {
+                    cqd.ShowDialog();
+                }
+                // Restart made a new CheckQuotes while the dialog was open; it runs now.
+                if (restartedCheck != null)
+                {
+                    CheckQuotes next = restartedCheck;
+                    restartedCheck = null;
+                    next.performQuoteChecking();
+                }
             }
             else
             {

@@ -26,10 +26,16 @@ namespace CitrusFunctionality.Tests
                 + "<citation.key4>Reporter.__PinPages.First</citation.key4><citation.value4>" + pin + "</citation.value4>";
         }
 
-        /// <summary>A document of the paragraphs, each cite a managed one (bookmark and variable).</summary>
+        /// <summary>A document of the paragraphs (indented half an inch when they start with '>'),
+        /// each cite a managed one (bookmark and variable).</summary>
         static WordDocument Document(WordApplication word, string[] paragraphs, params int[] pins)
         {
-            WordDocument doc = TestHost.Document(word, paragraphs);
+            WordDocument doc = TestHost.Document(word);
+            foreach (string p in paragraphs)
+            {
+                doc.AppendText(WdStoryType.wdMainTextStory, p.TrimStart('>'));
+                doc.EndParagraph(WdStoryType.wdMainTextStory, p.StartsWith(">") ? 36 : 0);
+            }
             string text = doc.StoryText(WdStoryType.wdMainTextStory);
             int at = 0;
             for (int n = 1; n <= pins.Length; n++)
@@ -105,6 +111,136 @@ namespace CitrusFunctionality.Tests
             Assert.Equal("That right \u201cis broad enough to encompass a woman\u2019s decision whether or not to terminate her pregnancy,\u201d and "
                 + "\u201cthis right is not unqualified and must be considered against important state interests in regulation.\u201d Roe v. Wade, 410 U.S. 113, 154 (1973).\r",
                 doc.Paragraphs[2].Range.Text);
+        }
+
+        [Fact]
+        public void BlockQuotesAreFoundAndTheQuotesInsideThemDropped()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "     The appeal came to the Court from Texas, where a pregnant woman had challenged the state's criminal abortion statutes in a federal court.",
+                "The Court wrote:\n          The Constitution does \u201cnot explicitly mention any\u201d right\n          of privacy.\nRoe v. Wade, 410 U.S. 113, 152 (1973).",
+                "It added:",
+                ">This right of privacy is broad enough to encompass a woman's decision.",
+                "Roe v. Wade, 410 U.S. 113, 153 (1973)." },
+                152, 153);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] {
+                "BlockQuote: The Constitution does \u201cnot explicitly mention any\u201d right\n          of privacy.",
+                "BlockQuote: This right of privacy is broad enough to encompass a woman's decision." },
+                check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
+        }
+
+        [Fact]
+        public void AQuoteMarkBetweenLettersIsAnApostropheNotAQuote()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "The Court\u201ds view was that \u201cthe right of privacy is broad enough\u201d to decide it. Roe v. Wade, 410 U.S. 113, 153 (1973)." },
+                153);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] { "PhraseQuote: the right of privacy is broad enough" },
+                check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
+        }
+
+        /// <summary>The lexemes that are not black, with their colour.</summary>
+        static string Marked(List<Levenshtein.ColorCodedResult> list)
+        {
+            return string.Join(" ", list.Where(r => r.colorForWord != Levenshtein.Colors.BLACK).Select(r => r.lexeme + "=" + r.colorForWord));
+        }
+
+        const string CaseText = "In a line of decisions, however, the Court has recognized that a right of personal privacy does exist under the Constitution.";
+
+        [Fact]
+        public void FindMatchOfAnExactQuoteCostsNothingAndGivesItsPlaceInTheCase()
+        {
+            var lev = new Levenshtein();
+            string caseText = null;
+            int cost, left, right;
+
+            string suggested = lev.find_match("the Court has recognized that a right", CaseText, ref caseText, out cost, out left, out right);
+
+            Assert.Equal("the Court has recognized that a right", suggested);
+            Assert.Equal(suggested, caseText);
+            Assert.Equal(0, cost);
+            Assert.Equal(CaseText.IndexOf("the Court"), left);
+            Assert.Equal(CaseText.IndexOf(" of personal") - 1, right);
+            Assert.Equal("", Marked(lev.ccrUserQuote) + Marked(lev.ccrSuggestedQuote) + Marked(lev.ccrCaseText));
+        }
+
+        [Fact]
+        public void FindMatchSuggestsTheCaseWordForAChangedWordAndColoursBoth()
+        {
+            var lev = new Levenshtein();
+            string caseText = null;
+            int cost, left, right;
+
+            string suggested = lev.find_match("the Court has held that a right", CaseText, ref caseText, out cost, out left, out right);
+
+            Assert.Equal("the Court has recognized that a right", suggested);
+            Assert.Equal(8, cost);
+            Assert.Equal("held=RED", Marked(lev.ccrUserQuote));
+            Assert.Equal("recognized=GREEN", Marked(lev.ccrSuggestedQuote));
+            Assert.Equal("recognized=GREEN", Marked(lev.ccrCaseText));
+        }
+
+        [Fact]
+        public void FindMatchDropsAnAddedWordRestoresALeftOutOneAndKeepsAnEllipsis()
+        {
+            var lev = new Levenshtein();
+            string added = null, leftOut = null, omitted = null;
+            int cost, left, right;
+
+            Assert.Equal("the Court has recognized that", lev.find_match("the Court has clearly recognized that", CaseText, ref added, out cost, out left, out right));
+            Assert.Equal(7, cost);
+            Assert.Equal("clearly=RED", Marked(lev.ccrUserQuote));
+            Assert.Equal("", Marked(lev.ccrSuggestedQuote));
+
+            Assert.Equal("the Court has recognized that", lev.find_match("the Court recognized that", CaseText, ref leftOut, out cost, out left, out right));
+            Assert.Equal(3, cost);
+            Assert.Equal("has=GREEN", Marked(lev.ccrSuggestedQuote));
+
+            Assert.Equal("the Court has recognized . . . privacy does exist", lev.find_match("the Court has recognized . . . privacy does exist", CaseText, ref omitted, out cost, out left, out right));
+            Assert.Equal(0, cost);
+            Assert.Equal("the Court has recognized that a right of personal privacy does exist", omitted);
+            Assert.Equal("that=GREEN a=GREEN right=GREEN of=GREEN personal=GREEN", Marked(lev.ccrCaseText));
+        }
+
+        [Fact]
+        public void FindMatchOfAnEmptyQuoteSuggestsNothing()
+        {
+            var lev = new Levenshtein();
+            string caseText = "before";
+            int cost, left, right;
+
+            Assert.Equal("", lev.find_match("", CaseText, ref caseText, out cost, out left, out right));
+            Assert.Equal("", caseText);
+            Assert.Equal(new[] { 0, -1, -1 }, new[] { cost, left, right });
+            Assert.Empty(lev.ccrSuggestedQuote);
+        }
+
+        [Fact]
+        public void GenerateSuggestionsOffersTheQuotesPagesWithAndInsteadOfTheCitedOnesUnlessTheyAreCited()
+        {
+            var wrongPage = new Citation(Roe(153), "Not Used", null);
+            var dashed = new Citation(Roe(153).Replace(", 153 (1973)", ", 153-54 (1973)"), "Not Used", null);
+            var cited = new Citation(Roe(153), "Not Used", null);
+
+            wrongPage.GenerateSuggestions(154, 154);
+            dashed.GenerateSuggestions(154, 155);
+            cited.GenerateSuggestions(153, 153);
+
+            Assert.Equal(new[] { "Roe v. Wade, 410 U.S. 113, 154 (1973)", "Roe v. Wade, 410 U.S. 113, 153-54 (1973)" }, wrongPage.suggestedCites);
+            Assert.Equal(new[] { "Roe v. Wade, 410 U.S. 113, 154-55 (1973)", "Roe v. Wade, 410 U.S. 113, 153-55 (1973)" }, dashed.suggestedCites);
+            Assert.Empty(cited.suggestedCites);
+            Assert.True(wrongPage.isInvalidCiteBasedOnStatusBrush());
+            Assert.False(cited.isInvalidCiteBasedOnStatusBrush());
         }
     }
 }
