@@ -176,7 +176,10 @@ namespace CitrusFunctionality
         /// <summary>Finds the document's cites and shows them in the Check Cite Format window.</summary>
         public void check_cite_format()
         {
-            throw new NotImplementedException();
+            ccfw.do_check_cite_format_work();
+            citeList = ccfw.citeList;
+            cf = new CCFDialog(this);
+            cf.ShowDialog();
         }
 
         public static int hasCitrusBookmarks(Range range)

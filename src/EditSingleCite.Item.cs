@@ -4,6 +4,20 @@ namespace CitrusFunctionality
 {
     public partial class EditSingleCite
     {
-        private void createCiteListItem(PsychCite cite) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Makes the list item the panel shows. A cite opened from a bookmark (an empty PsychCase)
+        /// takes the bookmark the form was opened on.
+        /// </summary>
+        private void createCiteListItem(PsychCite cite)
+        {
+            if (cite.bm == null)
+            {
+                cite.bm = theMark;
+                cite.range = theMark.Range;
+            }
+            cli = new CiteListItem();
+            cli.cite = new CCFCite(cite);
+            cli.CreateLabelHeader(imageList1);
+        }
     }
 }

@@ -25,8 +25,30 @@ namespace CitrusFunctionality
             bw.RunWorkerAsync();
         }
 
-        public string ValidateCiteForPsych(string cite, int bookmarkStart, string pattern) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Asks the template for the correct form of a cite found by the search, in the given
+        /// pattern; bookmarkStart tells the macro where the cite is, for short forms. Returns the
+        /// macro's answer, or CiteNotRecognized when it has none.
+        /// </summary>
+        public string ValidateCiteForPsych(string cite, int bookmarkStart, string pattern)
+        {
+            return RunValidate(new object[] { "ValidateCiteForPsych", cite, bookmarkStart, pattern });
+        }
 
-        public string ValidateCiteForCCF(string cite, string pattern, string flag) { throw new NotImplementedException(); }
+        /// <summary>
+        /// Asks the template again for a cite it has seen, in another pattern or after an edit.
+        /// </summary>
+        public string ValidateCiteForCCF(string cite, string pattern, string flag)
+        {
+            return RunValidate(new object[] { "ValidateCiteForCCF", cite, pattern, flag });
+        }
+
+        /// <summary>Runs the macro late-bound, as GetCaseInfo does, so only its own arguments are
+        /// passed.</summary>
+        private string RunValidate(object[] macroAndArguments)
+        {
+            string answer = wdApp.GetType().InvokeMember("Run", System.Reflection.BindingFlags.InvokeMethod, Type.DefaultBinder, wdApp, macroAndArguments) as string;
+            return String.IsNullOrEmpty(answer) ? CiteNotRecognized : answer;
+        }
     }
 }

@@ -434,6 +434,10 @@ namespace Microsoft.Office.Interop.Word
                 int count = u.Skip(r.start).Take(r.end - r.start).Count(x => x);
                 return count == 0 ? WdUnderline.wdUnderlineNone : count == r.end - r.start ? WdUnderline.wdUnderlineSingle : WdUnderline.wdUndefined;
             }
+            set
+            {
+                for (int i = r.start; i < r.end; i++) r.story.Underline[i] = value == WdUnderline.wdUnderlineSingle;
+            }
         }
     }
 

@@ -171,7 +171,7 @@ namespace Microsoft.Office.Interop.Word
 
     public interface ShapeRange { int Count { get; } }
 
-    public interface Font { WdUnderline Underline { get; } }
+    public interface Font { WdUnderline Underline { get; set; } }
 
     public interface AddIn
     {
