@@ -12,7 +12,7 @@ namespace CitrusFunctionality
     public partial class LMOInterface : ILMOInterface
     {
         static Microsoft.Office.Core.COMAddIn lmoObject = null;
-        static Microsoft.Office.Interop.Word.Application wdApp = null;
+        static Microsoft.Office.Interop.Word.Application wdApp { get { return VBAMacros.wdApp; } }
         static Dictionary<string, string> cache = new Dictionary<string, string>();
         static PsychCase psychCase = new PsychCase();
         static string NoDocumentFound = "No Document Found";
@@ -83,7 +83,7 @@ namespace CitrusFunctionality
                 DateTime d = new DateTime();
                 if (DateTime.TryParse(m.Result("$1"), out d))
                 {
-                    String t1 = Regex.Replace(xmlString, "<DecisionDate>(.+?)</DecisionDate>", "<DecisionDate>" + d.Month.ToString() + "/" + d.Day + "/" + d.Year.ToString() + "</DecisionDate>");
+                    orgString = Regex.Replace(xmlString, "<DecisionDate>(.+?)</DecisionDate>", "<DecisionDate>" + d.Month.ToString() + "/" + d.Day + "/" + d.Year.ToString() + "</DecisionDate>");
                 }
             }
 
