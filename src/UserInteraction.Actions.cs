@@ -1,4 +1,8 @@
 using System;
+using System.Drawing;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 
 namespace CitrusFunctionality
@@ -86,7 +90,75 @@ namespace CitrusFunctionality
             noUndo(c, null);
         }
 
-        private void lblGetSuggestedDoc_Click(object sender, EventArgs e) { throw new NotImplementedException(); }
-        private void lblSearchLexis_Click(object sender, EventArgs e) { throw new NotImplementedException(); }
+        /// <summary>Volume, reporter and page of a case cite, e.g. "410 U.S. 113"</summary>
+        private static Regex reporterCite = new Regex(@"(?<volume>\d+)\s+(?<reporter>[A-Za-z][A-Za-z0-9\.\s&'’]*?)\s+(?<page>\d+)");
+
+        /// <summary>lblGetSuggestedDoc.Click event handler that retrieves, from the case-law
+        /// service, the case of the suggested cite (of the cite itself when its format is correct
+        /// or there is no suggestion) and shows its text</summary>
+        private void lblGetSuggestedDoc_Click(object sender, EventArgs e)
+        {
+            string cite = (lexisSuggestion == null || lexisSuggestion == CorrectFormat || lexisSuggestion == VBAMacros.CiteNotRecognized) ? txtCitation.Text : lexisSuggestion;
+            lmoI.SendLexisInstrumentationData("Check Cite Format", "Get Suggested Document", "Get Suggested Document:" + cite);
+
+            Match m = reporterCite.Match(cite);
+            string text = "No Document Found";
+            if (m.Success)
+            {
+                string html = new LMOInterface().getDocument(m.Groups["volume"].Value, m.Groups["reporter"].Value, m.Groups["page"].Value);
+                // The page's text: no head or script, a line per paragraph or break
+                html = Regex.Replace(html, "<head>.*?</head>|<script.*?</script>", "", RegexOptions.Singleline | RegexOptions.IgnoreCase);
+                html = Regex.Replace(html, "<(br|/p|/center)[^>]*>", "\r\n", RegexOptions.IgnoreCase);
+                text = HttpUtility.HtmlDecode(Regex.Replace(html, "<[^>]+>", "")).Trim();
+            }
+            showText(cite, text);
+        }
+
+        /// <summary>lblSearchLexis.Click event handler that asks the case-law service for the
+        /// cases at the cite as written and lists them</summary>
+        private void lblSearchLexis_Click(object sender, EventArgs e)
+        {
+            string cite = txtCitation.Text;
+            lmoI.SendLexisInstrumentationData("Check Cite Format", "Search Lexis", "Search Lexis:" + cite);
+
+            Match m = reporterCite.Match(cite);
+            string text = "No Document Found";
+            if (m.Success)
+            {
+                LMOInterface lmo = new LMOInterface();
+                string response = lmo.getResponse(lmo.buildCitationRequest(m.Groups["volume"].Value, m.Groups["reporter"].Value, m.Groups["page"].Value));
+                // A line per case record: parties, cite, court and date
+                string found = "";
+                foreach (Match r in Regex.Matches(response, "<Record>(.*?)</Record>"))
+                {
+                    found += field(r.Value, "Party1") + " v. " + field(r.Value, "Party2") + ", " + field(r.Value, "Vol") + " " + field(r.Value, "Reporter") + " "
+                        + field(r.Value, "FirstPage") + " (" + field(r.Value, "Court") + ", " + field(r.Value, "DecisionDate") + ")\r\n";
+                }
+                if (found.Length > 0)
+                    text = found;
+            }
+            showText("Search: " + cite, text);
+        }
+
+        private static string field(string record, string name)
+        {
+            return Regex.Match(record, "<" + name + ">(.*?)</" + name + ">").Groups[1].Value;
+        }
+
+        /// <summary>Shows text in a window of its own, owned by the panel's window</summary>
+        private void showText(string title, string text)
+        {
+            Form f = new Form();
+            f.Text = title;
+            f.ClientSize = new Size(640, 400);
+            TextBox t = new TextBox();
+            t.Multiline = true;
+            t.ReadOnly = true;
+            t.ScrollBars = ScrollBars.Vertical;
+            t.Dock = DockStyle.Fill;
+            t.Text = text;
+            f.Controls.Add(t);
+            f.Show(FindForm());
+        }
     }
 }

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 using Xunit;
@@ -142,6 +144,30 @@ namespace CitrusFunctionality.Tests
             Assert.Equal("Roe v. Wade, 410 U.S. 113, 153 (1973)", bm.Range.Text);
             Assert.Equal(WdUnderline.wdUnderlineSingle, doc.Range(0, 11).Font.Underline);
             Assert.Equal(WdUnderline.wdUnderlineNone, doc.Range(11, bm.End).Font.Underline);
+        }
+    
+        [Fact]
+        public void TheLinksShowTheCaseOfTheCiteAndTheCasesTheServiceFindsForIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "Roe v. Wade, 410 U.S. 113, 153 (1973). Id. at 152.");
+            string cases = Path.Combine(Path.GetDirectoryName(new Uri(typeof(LookupTests).Assembly.CodeBase).LocalPath), "cases");
+            word.RegisterCOMAddIn(LMOInterface.LMOProgId, "case-law service", new CaseLaw.CaseLawService(cases));
+            var shown = new List<string>();
+
+            Run(doc, f =>
+            {
+                foreach (string link in new[] { "lblGetSuggestedDoc", "lblSearchLexis" })
+                {
+                    typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Find<Label>(f, link), new object[] { EventArgs.Empty });
+                    Form window = f.OwnedForms.Last();
+                    shown.Add(window.Text + ": " + window.Controls[0].Text);
+                }
+            });
+
+            Assert.StartsWith("Roe v. Wade, 410 U.S. 113, 153 (1973): 410 U.S. 113, *; 93 S. Ct. 705, **", shown[0]);
+            Assert.Contains("The Constitution does not explicitly mention any right of privacy.", shown[0]);
+            Assert.Equal("Search: Roe v. Wade, 410 U.S. 113, 153 (1973): Roe v. Wade, 410 U.S. 113 (Supreme Court of the United States, January 22, 1973)", shown[1].TrimEnd());
         }
     }
 }
