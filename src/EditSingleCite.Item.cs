@@ -17,6 +17,9 @@ namespace CitrusFunctionality
             }
             cli = new CiteListItem();
             cli.cite = new CCFCite(cite);
+            // With no pattern of its own the cite is checked against the blank one (pattern 0).
+            if (cli.cite.pattern.Count == 0)
+                cli.cite.pattern.Add("");
             cli.CreateLabelHeader(imageList1);
         }
     }

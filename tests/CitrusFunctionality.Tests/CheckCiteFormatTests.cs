@@ -169,5 +169,19 @@ namespace CitrusFunctionality.Tests
             Assert.Contains("The Constitution does not explicitly mention any right of privacy.", shown[0]);
             Assert.Equal("Search: Roe v. Wade, 410 U.S. 113, 153 (1973): Roe v. Wade, 410 U.S. 113 (Supreme Court of the United States, January 22, 1973)", shown[1].TrimEnd());
         }
+    
+        [Fact]
+        public void EditCiteLoadsTheManagedCiteUnderTheSelectionIntoThePanel()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "See Roe v. Wade, 410 U.S. 113 (1973).");
+            doc.AddBookmark("CITRUS_BOOKMARK1", WdStoryType.wdMainTextStory, 4, 36);
+            doc.Range(10, 10).Select();
+
+            using (new Dialogs())
+                new ThisAddIn(word).EditCite();
+
+            Assert.Equal(new[] { "ValidateCiteForPsych(Roe v. Wade, 410 U.S. 113 (1973), 4, )" }, word.MacrosRun);
+        }
     }
 }
