@@ -162,6 +162,7 @@ namespace CitrusFunctionality.Tests
                     typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Find<Label>(f, link), new object[] { EventArgs.Empty });
                     Form window = f.OwnedForms.Last();
                     shown.Add(window.Text + ": " + window.Controls[0].Text);
+                    window.Close();
                 }
             });
 
