@@ -36,7 +36,9 @@ namespace CitrusFunctionality
         /// when it differs. Notifies followers of autoAdvance</summary>
         private void btnUseThis_Click(object sender, EventArgs e)
         {
-            // Saved first, so that Undo can put the cite back as it was
+            // Saved first, so that Undo can put the cite back as it was; saveUndoInfo leaves the
+            // end of the underlined run alone when the run reaches the cite's end
+            undoPackage.underEnd = -1;
             saveUndoInfo(cli);
 
             lmoI.SendLexisInstrumentationData("Check Cite Format", "Use This", "Use This:" + txtCitation.Text);
@@ -68,16 +70,17 @@ namespace CitrusFunctionality
 
             CiteListItem c = undoPackage.oldCli;
             Range rng = c.cite.bm.Range;
-            if (rng.Text != undoPackage.Text)
+            bool rewritten = rng.Text != undoPackage.Text;
+            if (rewritten)
                 rng.Text = undoPackage.Text;
             c.cite.bm.Delete();
             c.cite.bm = wdApp.ActiveDocument.Bookmarks.Add(undoPackage.bmName, rng);
             c.cite.range = c.cite.bm.Range;
             c.cite.type = undoPackage.type;
 
-            // The underlined run is known only when it starts the cite; when it reaches the end of
-            // the cite no end was recorded.
-            if (undoPackage.underStart != -1)
+            // Text written back takes one underline throughout, so the run is set again; it is
+            // known only when it starts the cite, and with no end recorded it reaches the cite's end.
+            if (rewritten && undoPackage.underStart != -1)
             {
                 rng.Font.Underline = WdUnderline.wdUnderlineNone;
                 rng.Start = undoPackage.underStart;
