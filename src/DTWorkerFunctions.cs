@@ -149,8 +149,13 @@ namespace CitrusFunctionality
                                                 {
                                                     // A pin page is set only when the short cite points
                                                     // past the first page. A difference of 0 means the
-                                                    // cite refers to the first page itself.
+                                                    // cite refers to the first page itself, so a pin
+                                                    // taken from a farther full cite is dropped.
                                                     ddc.PinPage = wsPage;
+                                                }
+                                                else
+                                                {
+                                                    ddc.PinPage = null;
                                                 }
                                                 ddc.shortText = d2.shortText;
                                                 shortest = diff;

@@ -1,4 +1,3 @@
-using System;
 using Microsoft.Office.Interop.Word;
 
 namespace FindDocumentCites
@@ -30,9 +29,31 @@ namespace FindDocumentCites
         {
         }
 
+        /// <summary>
+        /// A managed cite as far as its bookmark tells: text, place, name and reading order. The
+        /// tagged data of its document variable (pattern, short text, pin, parallel) is added by
+        /// FDCWorker.populate_citrus_cite.
+        /// </summary>
         public DocToolsCite(Bookmark bm, int citeId)
         {
-            throw new NotImplementedException();
+            Range r = bm.Range;
+            fullText = r.Text;
+            start = r.Start;
+            end = r.End;
+            story = bm.StoryType;
+            index = r.Start;
+            name = bm.Name;
+            citeType = CiteType.managed;
+            // A cite in a note reads where the note's reference mark stands in the main text.
+            readOrderIndex = r.Start;
+            if (story == WdStoryType.wdFootnotesStory)
+            {
+                readOrderIndex = r.Footnotes[1].Reference.Start;
+            }
+            else if (story == WdStoryType.wdEndnotesStory)
+            {
+                readOrderIndex = r.Endnotes[1].Reference.Start;
+            }
         }
     }
 }
