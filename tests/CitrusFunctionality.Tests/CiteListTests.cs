@@ -13,6 +13,48 @@ namespace CitrusFunctionality.Tests
             return new DocToolsCite { pattern = pattern, fullText = fullText, shortText = shortText, citeType = type };
         }
 
+        static string Tagged(string format, params string[] pairs)
+        {
+            string s = "<citation._current_format>" + format + "</citation._current_format>";
+            for (int i = 0; i < pairs.Length; i += 2)
+                s += "<citation.key" + i + ">" + pairs[i] + "</citation.key" + i + "><citation.value" + i + ">" + pairs[i + 1] + "</citation.value" + i + ">";
+            return s;
+        }
+
+        [Fact]
+        public void CiteListMergesManagedAndSuspectedCitesInReadingOrder()
+        {
+            var word = new WordApplication();
+            WordDocument doc = word.NewDocument();
+            int roe = doc.AppendText(WdStoryType.wdMainTextStory, "See Roe v. Wade, 410 U.S. 113, 93 S. Ct. 705 (1973).") + 4;
+            doc.EndParagraph(WdStoryType.wdMainTextStory);
+            doc.AppendText(WdStoryType.wdMainTextStory, "Segregation was struck down in Brown v. Board of Education, 347 U.S. 483 (1954). Id. at 5.");
+            doc.AddNote(WdStoryType.wdFootnotesStory, " See Cal. Civ. Code § 12.");
+            doc.EndParagraph(WdStoryType.wdMainTextStory);
+            doc.AppendText(WdStoryType.wdMainTextStory, "Under § 12 the duty is plain.");
+            doc.EndParagraph(WdStoryType.wdMainTextStory);
+            doc.AddBookmark("CITRUS_BOOKMARK1", WdStoryType.wdMainTextStory, roe, roe + 47);
+            doc.AddVariable("CITRUS_BOOKMARK1", Tagged("Full.CaseCitation", "Reporter.Volume", "410", "Reporter.Name", "U.S.", "Reporter.FirstPage", "113",
+                "Reporter.NextReporter.Volume", "93", "Reporter.NextReporter.Name", "S. Ct.", "Reporter.NextReporter.FirstPage", "705"));
+            int code = doc.StoryText(WdStoryType.wdFootnotesStory).IndexOf("Cal.");
+            doc.AddBookmark("CITRUS_BOOKMARK2", WdStoryType.wdFootnotesStory, code, code + 19);
+            doc.AddVariable("CITRUS_BOOKMARK2", Tagged("Full.StateStatuteCite", "StateStatute", "Cal. Civ. Code § 12"));
+            TestHost.HandOver(word);
+            List<DocToolsCite> cites;
+            using (new Dialogs())
+            {
+                CiteListDisplay display = new ThisAddIn(word).CiteList();
+                cites = (List<DocToolsCite>)typeof(CiteListDisplay).GetField("citeList", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(display);
+                display.Close();
+            }
+
+            Assert.Equal(new[] { "Roe v. Wade, 410 U.S. 113, 93 S. Ct. 705 (1973)", "Brown v. Board of Education, 347 U.S. 483 (1954)", "Id. at 5", "Cal. Civ. Code § 12", "§ 12" },
+                cites.Select(c => c.fullText).ToArray());
+            Assert.Equal(new[] { "Full.CaseCitation", "Full.CaseCitation", "Id", "Full.StateStatuteCite", "SectionOnly" }, cites.Select(c => c.pattern).ToArray());
+            Assert.Equal(new[] { "410 U.S. 113", "347 U.S. 483", "347 U.S. 483", "Cal. Civ. Code § 12", "Cal. Civ. Code § 12" }, cites.Select(c => c.shortText).ToArray());
+            Assert.Equal("93 S. Ct. 705", cites[0].parallel);
+        }
+
         [Fact]
         public void TrimShortTextCarriesNamesToIdAndSectionCitesAndPutsTheRuleNumberLast()
         {
