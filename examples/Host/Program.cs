@@ -11,7 +11,7 @@ using Microsoft.Office.Interop.Word;
 
 static class Program
 {
-    const string Usage = "usage: Host.exe DOCUMENT.docx [ccf | cites | quotes | edit | format NAME | lookup VOL REPORTER PAGE]";
+    const string Usage = "usage: Host.exe DOCUMENT.docx [ccf | cites | quotes | edit [POSITION] | format NAME | lookup VOL REPORTER PAGE]";
 
     [STAThread]
     static int Main(string[] args)
@@ -33,7 +33,11 @@ static class Program
             case "ccf": addIn.CheckCiteFormat(); break;
             case "cites": System.Windows.Forms.Application.Run(addIn.CiteList()); break;
             case "quotes": addIn.CheckQuotes(); break;
-            case "edit": addIn.EditCite(); break;
+            case "edit":
+                // The user's click: the cursor at POSITION of the main text.
+                if (args.Length > 2) doc.Range(int.Parse(args[2]), int.Parse(args[2])).Select();
+                addIn.EditCite();
+                break;
             case "format": addIn.SetCiteFormat(args[2]); WhileWindowsOpen(); break;
             case "lookup": Lookup(args[2], args[3], args[4]); break;
             default: Console.Error.WriteLine(Usage); return 2;
