@@ -75,14 +75,7 @@ namespace CitrusFunctionality
         /// citation data.</summary>
         private Word.Variable variableOf(Word.Bookmark b)
         {
-            foreach (Word.Variable v in oDoc.Variables)
-            {
-                if (v.Name == b.Name)
-                {
-                    return v;
-                }
-            }
-            return null;
+            return managedCiteWorker.findVariable(oDoc, b.Name);
         }
 
         /// <summary>

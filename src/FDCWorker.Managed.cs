@@ -13,16 +13,8 @@ namespace CitrusFunctionality
         public virtual DocToolsCite populate_citrus_cite(Bookmark bm, int citeId)
         {
             DocToolsCite ddc = new DocToolsCite(bm, citeId);
-            string varName = "CITRUS_BOOKMARK" + citeId.ToString();
-            string tagged = "";
-            foreach (Variable v in wdApp.ActiveDocument.Variables)
-            {
-                if (v.Name == varName)
-                {
-                    tagged = v.Value;
-                    break;
-                }
-            }
+            Variable variable = managedCiteWorker.findVariable(wdApp.ActiveDocument, "CITRUS_BOOKMARK" + citeId.ToString());
+            string tagged = variable == null ? "" : variable.Value;
 
             // Left null when nothing is recognized; trim_short_text then falls back on the full
             // text, or on the previous cite's short text for an Id cite.

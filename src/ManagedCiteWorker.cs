@@ -270,6 +270,19 @@ namespace CitrusFunctionality
         }
 
 
+        /// <summary>The document variable of that name, or null.</summary>
+        public Variable findVariable(Document doc, string name)
+        {
+            foreach (Variable v in doc.Variables)
+            {
+                if (v.Name == name)
+                {
+                    return v;
+                }
+            }
+            return null;
+        }
+
         public virtual void PostProcessSearchTerm(ref string theString)
         {
             // Dashes become spaces and the section sign is spaced on both sides, for example
