@@ -9,19 +9,26 @@ using Microsoft.Office.Interop.Word;
 using Microsoft.Win32;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+[assembly: Xunit.TestFramework("CitrusFunctionality.Tests.Installer", "CitrusFunctionality.Tests")]
 
 namespace CitrusFunctionality.Tests
 {
-    /// <summary>Plays the host for a test: the installer's InstallDir setting and a document in the
-    /// word-processor stand-in.</summary>
-    static class TestHost
+    /// <summary>The installer's step (InstallDir: the folder of the map files), taken when xunit starts
+    /// its framework in the test process, before any test method is compiled: Mono may run the static
+    /// initializers of the add-in's classes (LMOInterface's PsychCase, its maps) when it compiles the
+    /// first method that names them.</summary>
+    public sealed class Installer : Xunit.Sdk.XunitTestFramework
     {
-        static TestHost()
+        public Installer(Xunit.Abstractions.IMessageSink messageSink) : base(messageSink)
         {
             // The test runner may run a shadow copy; the data files lie beside the original.
             Registry.SetValue(@"HKEY_LOCAL_MACHINE\Software\CALROREX\Citrus", "InstallDir", Path.GetDirectoryName(new Uri(typeof(ThisAddIn).Assembly.CodeBase).LocalPath));
         }
+    }
 
+    /// <summary>Plays the host for a test: a document in the word-processor stand-in.</summary>
+    static class TestHost
+    {
         /// <summary>A document whose main text is the given paragraphs; it becomes the add-in's.</summary>
         public static WordDocument Document(WordApplication word, params string[] paragraphs)
         {
@@ -35,9 +42,7 @@ namespace CitrusFunctionality.Tests
             return doc;
         }
 
-        /// <summary>What ThisAddIn_Startup hands over. A method of its own: Mono may run the static
-        /// initializers of the classes a method names when it compiles that method, and the map files
-        /// they read must be installed first.</summary>
+        /// <summary>What ThisAddIn_Startup hands over.</summary>
         public static void HandOver(WordApplication word)
         {
             VBAMacros.wdApp = word;
