@@ -185,14 +185,14 @@ namespace CitrusFunctionality
 
             // Accepts roman numerals, decimals such as 17.5, a number with a parenthesized suffix
             // such as 10(a), or an ordinal such as 14th, repeated as a run.
-            string minorNumber = @"([xvi]+|[0-9+]\.[0-9]+|[0-9]+\([^\)]*\)|[0-9]+(st|nd|rd|th)?)+"; // matches numbers with decimals, in parens 10(a), or roman numerals: xvi
+            string minorNumber = @"([xvi]+|[0-9]+\.[0-9]+|[0-9]+\([^\)]*\)|[0-9]+(st|nd|rd|th)?)+"; // matches numbers with decimals, in parens 10(a), or roman numerals: xvi
 
             string originalName;
             try
             {
                 Regex amend = new Regex(@"(?<amendment>(amendment|amends?\.?)\s*" + minorNumber + @")" +
                     @"|(?<amendment>(" + minorNumber + @")\s*(amendment|amends?\.?))" +
-                    @"|(?<amendment>(?<amend_num>" + ordinals + @"|[ \u00a0" + DASH_PACKAGE + "])+\\s+(amendments?|amends?\\.?))"
+                    @"|(?<amendment>(?<amend_num>(" + ordinals + @"|[ \u00a0" + DASH_PACKAGE + "])+)\\s+(amendments?|amends?\\.?))"
                     ,RegexOptions.IgnoreCase);
 
                 Regex article = new Regex(@"(?<article>(article|art\.?)\s*" + minorNumber + @")", RegexOptions.IgnoreCase);
@@ -223,7 +223,7 @@ namespace CitrusFunctionality
                         // Spaces and dashes around the ordinal are compacted away before lookup;
                         // an ordinal not in ordinalVal throws KeyNotFoundException, which the
                         // catch below turns into a false return.
-                        tabName += "Amend. " + ordinalVal[Utilities.compact(m.Groups["amend_num"].Value.ToLower())];
+                        tabName += "Amend. " + ordinalVal[Utilities.compact(m.Groups["amend_num"].Value.ToLower())] + ", ";
                     }
                     else
                     {
@@ -244,10 +244,10 @@ namespace CitrusFunctionality
                 if (m.Success)
                 {
                     // Section signs are swapped for '@' so that doubled, missing and extra spaces
-                    // can be normalized by plain string replacement; for example "§§17" becomes
-                    // "@@17", then "@ 17".
+                    // can be normalized by plain string replacement, then swapped back; for
+                    // example "§§17" becomes "@@17", then "@ 17" and "§ 17".
                     this.tabName += m.Value.Trim().Replace(PsychCite.SECTION_SYMBOL, '@') + ", ";
-                    this.tabName = this.tabName.Replace("@@", "@").Replace("@", "@ ").Replace("@  ", "@ ");
+                    this.tabName = this.tabName.Replace("@@", "@").Replace("@", "@ ").Replace("@  ", "@ ").Replace('@', PsychCite.SECTION_SYMBOL);
                 }
                 m = clause.Match(range.Text);
                 if (m.Success)

@@ -127,7 +127,7 @@ namespace CitrusFunctionality
             }
 
             tabName = tn.Replace("et seq", "").Replace("subdivision", "").Replace("subd", "");
-            tabName = tabName.Replace("R.C. ", "O.R.C. ");
+            tabName = Regex.Replace(tabName, @"(?<![\w.])R\.C\. ", "O.R.C. ");
             tabName = tabName.TrimEnd(extraneous_endings);
 
             return true;

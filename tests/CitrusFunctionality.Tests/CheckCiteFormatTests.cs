@@ -171,6 +171,41 @@ namespace CitrusFunctionality.Tests
             Assert.Equal("Search: Roe v. Wade, 410 U.S. 113, 153 (1973): Roe v. Wade, 410 U.S. 113 (Supreme Court of the United States, January 22, 1973)", shown[1].TrimEnd());
         }
     
+        /// <summary>The names of the cites that one recogniser finds in a paragraph.</summary>
+        static string[] Names(string type, string text)
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, text);
+            var cite = (PsychCite)new DynamicPsychFuncFactory().createInstance(type);
+            var worker = new CCFWorker_Dynamic { wdApp = word, citeList = new List<PsychCite>(), types = new List<PsychCite_t> { new PsychCite_t(cite, cite.theRegex) } };
+            worker.search_text_block(doc.Paragraphs[1].Range, 0);
+            return worker.citeList.Select(c => c.tabName).ToArray();
+        }
+
+        [Theory]
+        [InlineData("PsychConst", "See Cal. Const. art. I, \u00a7 7.", "Cal. Const. art. I, \u00a7 7")]
+        [InlineData("PsychConst", "See Cal. Const. art. I, \u00a7 17.5.", "Cal. Const. art. I, \u00a7 17.5")]
+        [InlineData("PsychConst", "It rests on the Twenty-First Amendment to the United States Constitution.", "U.S. Const. Amend. 21")]
+        [InlineData("PsychStateStatSpec", "See O.R.C. 2305.10.", "O.R.C. 2305.10")]
+        public void ARecogniserNamesTheCiteItFinds(string type, string text, string name)
+        {
+            Assert.Equal(new[] { name }, Names(type, text));
+        }
+
+        [Fact]
+        public void AnAmendmentNumberIsSetOffFromTheSectionAfterIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "Fourteenth Amendment to the U.S. Constitution, \u00a7 1");
+            var cite = (PsychCite)new DynamicPsychFuncFactory().createInstance("PsychConst");
+            cite.range = doc.Paragraphs[1].Range;
+            cite.elements = new Dictionary<string, string> { { "state", "U.S." } };
+
+            cite.make_xlink();
+
+            Assert.Equal("U.S. Const. Amend. 14, \u00a7 1", cite.tabName);
+        }
+
         [Fact]
         public void EditCiteLoadsTheManagedCiteUnderTheSelectionIntoThePanel()
         {
