@@ -387,10 +387,8 @@ namespace CitrusFunctionality
             }
             catch (Exception e)
             {
-                // Any parse failure reports the error and then ends the whole process, so the
-                // fallback values below are reached only if Exit returns.
+                // Any parse failure reports the error, and the fallback values below are used.
                 new SimpleFormFramework.PhoneHQ(("Citation::extractPinPage|" + e.Message), e.GetType().ToString());
-                Environment.Exit(0);
             }
             fullCite = this.originalCite;
             expectedPage = 0;
@@ -459,10 +457,15 @@ namespace CitrusFunctionality
         /// <param name="cText">The cite's text</param>
         internal void updateCite(string varVal, Range cRange, string cText)
         {
+            // As in the constructor, the pinned paragraph is cleared and originalCite is set before
+            // the extraction, which falls back to it when the decomposition has no full_string.
+            pinParaSymbol = null;
+            pinnedPara = false;
+            this.originalCite = cText;
             // Parsing again recomputes fullCite, so a red cite turns green when it has no
-            // suggestions or when its new text equals one of them.
+            // suggestions or when its new text equals one of them. A restored cite has no brush.
             this.extractPinPageAndFullCite(varVal, out this.expectedPage, out this.fullCite, out this.expectedPageIndex);
-            if (this.statusBrush.Color == Color.Red)
+            if (this.statusBrush != null && this.statusBrush.Color == Color.Red)
             {
                 if (suggestedCitationsIsNullOrEmpty() || suggestedCites.Contains(fullCite))
                 {
@@ -470,7 +473,6 @@ namespace CitrusFunctionality
                 }
             }
             this.citeRange = cRange;
-            this.originalCite = cText;
         }
 
         #region Suggestion generation
@@ -495,7 +497,7 @@ namespace CitrusFunctionality
                 MatchCollection pageMatches = Regex.Matches(fullCite, getPageRegexString(null));
                 int lastMatch;
                 int initial;
-                ExtractAndAddPagesToPageSet(pagesAlreadyInCitation, expectedPageMatch, pageMatches, out lastMatch, out initial);
+                ExtractAndAddPagesToPageSet(pagesAlreadyInCitation, expectedPageMatch, pageMatches, fullCite, out lastMatch, out initial);
 
                 // A filler page was inserted only into fullCite, so scanning originalCite for it
                 // would find nothing useful.
@@ -507,7 +509,7 @@ namespace CitrusFunctionality
                     MatchCollection originalPageMatches = Regex.Matches(originalCite, getPageRegexString(null));
                     // The last and initial outputs are discarded; only the pages found in
                     // originalCite are added to the set.
-                    ExtractAndAddPagesToPageSet(pagesAlreadyInCitation, originalExpectedPageMatch, originalPageMatches, out originalLastMatch, out originalInitial);
+                    ExtractAndAddPagesToPageSet(pagesAlreadyInCitation, originalExpectedPageMatch, originalPageMatches, originalCite, out originalLastMatch, out originalInitial);
                 }
 
                 //If page is already in the cite - Citation PASSES
@@ -578,9 +580,10 @@ namespace CitrusFunctionality
         /// <param name="pages">Sorted list of pages</param>
         /// <param name="expectedMatch">The expected regex match</param>
         /// <param name="pageMatches">The collection of all regex pagematches to examine</param>
+        /// <param name="citeText">The text the page matches were found in</param>
         /// <param name="lastMatch">The last match to examine</param>
         /// <param name="initial">The initial first match to examine</param>
-        private void ExtractAndAddPagesToPageSet(System.Collections.Generic.SortedSet<int> pages, Match expectedMatch, MatchCollection pageMatches, out int lastMatch, out int initial)
+        private void ExtractAndAddPagesToPageSet(System.Collections.Generic.SortedSet<int> pages, Match expectedMatch, MatchCollection pageMatches, String citeText, out int lastMatch, out int initial)
         {
             lastMatch = 0;
             //Getting the initial match, which is aligned with expectedPageMatch
@@ -591,7 +594,7 @@ namespace CitrusFunctionality
                 {
                     // Aligns the match on the expected page with its entry in the full list. If
                     // none lines up, lastMatch ends at Count and initial is out of range.
-                    if (expectedMatch.Index == pageMatches[lastMatch].Groups["initialpage"].Index)
+                    if (expectedMatch.Groups["initialpage"].Index == pageMatches[lastMatch].Groups["initialpage"].Index)
                     {
                         break;
                     }
@@ -606,9 +609,8 @@ namespace CitrusFunctionality
             }
             initial = lastMatch;
             // Extends the run across pages that are separated only by non-word characters, such as
-            // ", ". Note that the text checked is always fullCite, even when the matches came from
-            // originalCite.
-            while (lastMatch + 1 < pageMatches.Count && charsBetweenAreNonWordChars(pageMatches[lastMatch].Index + pageMatches[lastMatch].Length, pageMatches[lastMatch + 1].Index, fullCite))
+            // ", ", in the text the matches came from.
+            while (lastMatch + 1 < pageMatches.Count && charsBetweenAreNonWordChars(pageMatches[lastMatch].Index + pageMatches[lastMatch].Length, pageMatches[lastMatch + 1].Index, citeText))
             {
                 lastMatch++;
             }
@@ -616,13 +618,13 @@ namespace CitrusFunctionality
             if (lastMatch - initial >= 1)
             {
                 var stopping = pageMatches[lastMatch].Index + pageMatches[lastMatch].Length;
-                while (stopping < fullCite.Length && char.IsWhiteSpace(fullCite[stopping]))
+                while (stopping < citeText.Length && char.IsWhiteSpace(citeText[stopping]))
                 {
                     stopping++; //just skip past whitespace. 
                 }
                 // If the run is followed by a word character rather than punctuation, the last
                 // number is taken to belong to the text after it and is dropped from the run.
-                if (stopping < fullCite.Length - 1 && !char.IsPunctuation(fullCite[stopping]))
+                if (stopping < citeText.Length - 1 && !char.IsPunctuation(citeText[stopping]))
                 {
                     //there aren't any page numbers before true end of cite, so exclude current page.
                     lastMatch--;
@@ -683,7 +685,7 @@ namespace CitrusFunctionality
                 }
                 if (end != start)
                 {
-                    string tempEnd = reduceFullPageToDashedPage(end.ToString());
+                    string tempEnd = reduceFullPageToDashedPage(start.ToString(), end.ToString());
                     concat = concat + pagePrefix + start.ToString() + "-" + tempEnd + ", ";
                 }
                 else
@@ -698,17 +700,21 @@ namespace CitrusFunctionality
 
         /// <summary>
         /// Very sad function to reduce full page to dashed page
-        /// Input: String endPageString = "20272"
+        /// Input: String startPageString = "20262", String endPageString = "20272"
         /// Output: String endPageString = "72"
         /// </summary>
+        /// <param name="startPageString"></param>
         /// <param name="endPageString"></param>
         /// <returns></returns>
-        private static string reduceFullPageToDashedPage(string endPageString)
+        private static string reduceFullPageToDashedPage(string startPageString, string endPageString)
         {
-            // Keeps only the last two digits, even when the start and end differ in earlier
-            // digits.
-            while (endPageString.Length > 2)
+            // Drops only the leading digits that the end shares with the start and always keeps
+            // the last two, so 198 through 203 stays "203".
+            while (endPageString.Length > 2 && endPageString.Length == startPageString.Length && endPageString[0] == startPageString[0])
+            {
                 endPageString = endPageString.Remove(0, 1);
+                startPageString = startPageString.Remove(0, 1);
+            }
             return endPageString;
         }
 
@@ -748,7 +754,7 @@ namespace CitrusFunctionality
 
                 // Copies leading digits from the start page, going right to left, onto a shortened
                 // end page. Example: start "1234" and end "56" give "1256".
-                int expectedLength = startPage.Length - 3;
+                int expectedLength = startPage.Length - endPage.Length - 1;
 
                 while (endPage.Length < startPage.Length && expectedLength > -1)
                 {
@@ -846,9 +852,9 @@ namespace CitrusFunctionality
         /// <returns>True if the cite has an obvious problem, based on the status color and suggestions.</returns>
         public bool isInvalidCiteBasedOnStatusBrush()
         {
-            // Green never counts as invalid, and any other color counts as invalid only when there
-            // are suggestions to offer.
-            return (statusBrush.Color.Name != "Green" && !suggestedCitationsIsNullOrEmpty());
+            // Green never counts as invalid, nor does a restored cite without a brush, and any other
+            // color counts as invalid only when there are suggestions to offer.
+            return (statusBrush != null && statusBrush.Color.Name != "Green" && !suggestedCitationsIsNullOrEmpty());
         }
 
 

@@ -242,5 +242,77 @@ namespace CitrusFunctionality.Tests
             Assert.True(wrongPage.isInvalidCiteBasedOnStatusBrush());
             Assert.False(cited.isInvalidCiteBasedOnStatusBrush());
         }
+
+        [Theory]
+        [InlineData("199-202", 199, 198, 203, "198-203")]
+        [InlineData("1298-303", 1298, 1304, 1304, "1298-304")]
+        public void GenerateSuggestionsReadsAndWritesAPageRangeWithEveryDigitThatChanges(string pages, int pin, int start, int end, string suggested)
+        {
+            var cite = new Citation(Roe(pin).Replace(", " + pin + " (1973)", ", " + pages + " (1973)"), "Not Used", null);
+
+            cite.GenerateSuggestions(start, end);
+
+            Assert.Contains("Roe v. Wade, 410 U.S. 113, " + suggested + " (1973)", cite.suggestedCites);
+        }
+
+        [Fact]
+        public void GenerateSuggestionsKeepsTheStarOfAStarPage()
+        {
+            string smith = "Smith v. Jones (In re Smith), 2009 WL 123456, at *3 (Bankr. S.D.N.Y. 2009)";
+            var cite = new Citation("<citation._current_string>" + smith + "</citation._current_string><citation.key1>UnreportedCase.__PinPages.First</citation.key1><citation.value1>3</citation.value1>", "Not Used", null);
+
+            cite.GenerateSuggestions(4, 4);
+
+            Assert.Contains(smith.Replace("*3", "*4"), cite.suggestedCites);
+        }
+
+        [Fact]
+        public void ACiteWithoutItsTextIsLeftUncheckedAndTheProcessGoesOn()
+        {
+            var cite = new Citation(Roe(153).Replace("_current_string", "_other_string"), "Not Used", null);
+
+            Assert.Equal(0, cite.expectedPage);
+        }
+
+        static void Update(Citation cite, int pin)
+        {
+            typeof(Citation).GetMethod("updateCite", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+                .Invoke(cite, new object[] { Roe(pin), null, "Roe v. Wade, 410 U.S. 113, " + pin + " (1973)" });
+        }
+
+        static Citation Restored(Citation cite)
+        {
+            var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            var stream = new MemoryStream();
+            formatter.Serialize(stream, cite);
+            stream.Position = 0;
+            return (Citation)formatter.Deserialize(stream);
+        }
+
+        [Fact]
+        public void UpdateCiteTakesTheNewText()
+        {
+            var cite = new Citation(Roe(152), "Not Used", null);
+
+            Update(cite, 154);
+
+            Assert.Equal("Roe v. Wade, 410 U.S. 113, 154 (1973)", cite.fullCite);
+        }
+
+        [Fact]
+        public void ARestoredCiteCanBeUpdated()
+        {
+            Citation cite = Restored(new Citation(Roe(152), "Not Used", null));
+
+            Update(cite, 154);
+
+            Assert.Equal(154, cite.expectedPage);
+        }
+
+        [Fact]
+        public void ARestoredCiteIsNotInvalid()
+        {
+            Assert.False(Restored(new Citation(Roe(152), "Not Used", null)).isInvalidCiteBasedOnStatusBrush());
+        }
     }
 }
