@@ -65,6 +65,7 @@ namespace CitrusFunctionality
 				return false;
 
 			lname = lname.Replace(" at", "");
+			elements["reporter"] = lname;   // make_xlink names the cite with it
 			range.End += 1;   // look at the next character
 			char c;
 			string firstpage = "";

@@ -70,11 +70,13 @@ namespace CitrusFunctionality
                     StreamWriter memoryDataWriter = new StreamWriter(memoryTxtStream);
                     string tempstr = sin.ReadToEnd();
                     // The text read by ReadToEnd is discarded; the decoded content from
-                    // convertFromBin replaces it, so the reader is only kept to be reassigned.
+                    // convertFromBin replaces it, so the file reader is closed before it is
+                    // reassigned.
                     tempstr = Utilities.convertFromBin(filePath);
                     memoryDataWriter.Write(tempstr);
                     memoryDataWriter.Flush();
                     memoryTxtStream.Position = 0;
+                    sin.Close();
                     sin = new StreamReader(memoryTxtStream);
                 }
                 string line, rawString, regexString, searchTerm;
@@ -233,8 +235,8 @@ namespace CitrusFunctionality
                         Match m = regex.regex.Match(saveRange.Text);
                         if (m.Success)
                         {
-                            // saveRange is shrunk to the match here and is not widened again, so
-                            // later matches in this paragraph run on the shortened text.
+                            // saveRange is shrunk to the match here and widened again to the saved
+                            // end below, so later matches in this paragraph run on the whole text.
                             saveRange.End = saveRange.Start + m.Value.Length;
                             // Only text not already covered by a bookmark becomes a new cite.
                             if (CheckCiteFormat.hasCitrusBookmarks(saveRange) == 0)
@@ -250,6 +252,8 @@ namespace CitrusFunctionality
                                 pbm = oDoc.Bookmarks.Add("Psych_Cite_" + (psychCite.citeCount++), ref tObj);	// add a new bookmark							
 
                                 Dictionary<string, string> dict = new Dictionary<string, string>();
+                                // populate looks the titles up again under the keyword.
+                                dict["keyword"] = word;
 
                                 for (int i = 1; i < m.Groups.Count; i++)
                                 {
@@ -271,6 +275,7 @@ namespace CitrusFunctionality
                                 else
                                     pbm.Delete();
                             }
+                            saveRange.End = saveEnd;
                         }
                     }
                 }

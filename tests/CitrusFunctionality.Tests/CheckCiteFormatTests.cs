@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using Microsoft.Office.Interop.Word;
 using Xunit;
@@ -204,6 +205,73 @@ namespace CitrusFunctionality.Tests
             cite.make_xlink();
 
             Assert.Equal("U.S. Const. Amend. 14, \u00a7 1", cite.tabName);
+        }
+
+        /// <summary>The cites find_specific_nonperiodicals finds in a paragraph, the publisher's rule
+        /// data being one keyword and the titles that start with it.</summary>
+        static string[] Nonperiodicals(string text, string keyword, params string[] titles)
+        {
+            Type type = typeof(PsychCite).Assembly.GetType("CitrusFunctionality.PsychSpecificNonperiodical");
+            Type entry = type.GetNestedType("regex_and_search_term_t");
+            var list = (System.Collections.IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(entry));
+            foreach (string title in titles)
+            {
+                object e = Activator.CreateInstance(entry);
+                entry.GetField("regex").SetValue(e, new Regex("^(?<title>" + title + ")"));
+                list.Add(e);
+            }
+            var data = (System.Collections.IDictionary)Activator.CreateInstance(typeof(Dictionary<,>).MakeGenericType(typeof(string), list.GetType()));
+            data[keyword] = list;
+            object[] saved = { type.GetField("specific_nonperiodicals").GetValue(null), type.GetField("_theRegex").GetValue(null) };
+            type.GetField("specific_nonperiodicals").SetValue(null, data);
+            type.GetField("_theRegex").SetValue(null, new Regex(@"\b(?<keyword>" + keyword + @")\b"));
+            try
+            {
+                var word = new WordApplication();
+                WordDocument doc = TestHost.Document(word, text);
+                object[] args = { doc, doc.Paragraphs[1].Range, doc.Range(0, 0), 0, new List<PsychCite>() };
+                type.GetMethod("find_specific_nonperiodicals").Invoke(null, args);
+                return ((List<PsychCite>)args[4]).Select(c => c.range.Text.Trim()).ToArray();
+            }
+            finally
+            {
+                type.GetField("specific_nonperiodicals").SetValue(null, saved[0]);
+                type.GetField("_theRegex").SetValue(null, saved[1]);
+            }
+        }
+
+        [Fact]
+        public void ASpecificNonperiodicalTitleIsFound()
+        {
+            Assert.Equal(new[] { "Restatement (Second) of Torts \u00a7 402A" },
+                Nonperiodicals("See Restatement (Second) of Torts \u00a7 402A (1965).", "Restatement", @"Restatement\s+\(Second\)\s+of\s+Torts"));
+        }
+
+        [Fact]
+        public void EverySpecificNonperiodicalTitleOfAParagraphIsFound()
+        {
+            Assert.Equal(new[] { "Restatement (Second) of Torts \u00a7 402A", "Restatement (Second) of Contracts \u00a7 90" },
+                Nonperiodicals("See Restatement (Second) of Torts \u00a7 402A (1965); Restatement (Second) of Contracts \u00a7 90 (1981).",
+                    "Restatement", @"Restatement\s+\(Second\)\s+of\s+Torts", @"Restatement\s+\(Second\)\s+of\s+Contracts"));
+        }
+
+        class Periodical : PsychPeriodical
+        {
+            public static void Name(string key, string name) { periodical_name_map.map[key] = name; }
+        }
+
+        [Fact]
+        public void APeriodicalCiteIsNamedWithTheNameTheMapGives()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "See 86 Harv L Rev 1045 (1973).");
+            Periodical cite;
+            using (new Dialogs())
+                cite = new Periodical { range = doc.Range(4, 17), elements = new Dictionary<string, string> { { "volume", "86" }, { "reporter", "Harv L Rev" } } };
+            Periodical.Name("harvlrev", "Harv. L. Rev.");
+
+            Assert.True(cite.populate(null));
+            Assert.StartsWith("86 Harv. L. Rev. ", cite.tabName);
         }
 
         [Fact]
