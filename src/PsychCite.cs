@@ -205,7 +205,7 @@
 
         // Stops before a semicolon, colon, quote, paragraph mark or line break that directly
         // follows the cite.
-        if (range.Text.IndexOfAny(trigChars) == range.Text.Length - 1 || range.End > docEnd) {
+        if (range.Text.LastIndexOfAny(trigChars) == range.Text.Length - 1 || range.End > docEnd) {
           --range.End;
           return;
         }
