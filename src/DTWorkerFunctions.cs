@@ -323,6 +323,7 @@ namespace CitrusFunctionality
                     case "SectionOnly":
                         // Only cites before this one in the list are scanned. The last earlier
                         // cite whose full text contains the "§" short text supplies the name.
+                        string section = p.shortText;
                         foreach (DocToolsCite d in dtCites)
                         {
                             if (d == p)
@@ -330,8 +331,8 @@ namespace CitrusFunctionality
                                 break;
                             }
 
-                            if ((d.shortText[0] != '§') && (p.shortText[0] == '§') &&
-                                    (d.fullText.IndexOf(p.shortText) != -1))
+                            if ((d.shortText[0] != '§') && (section[0] == '§') &&
+                                    (d.fullText.IndexOf(section) != -1))
                             {
                                 p.shortText = d.shortText;
                             }

@@ -74,6 +74,21 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void ASectionCiteTakesTheNameOfTheNearestEarlierCiteOfThatSection()
+        {
+            var fdcw = new FDCWorker_Dynamic();
+            fdcw.dtCites = new List<DocToolsCite> {
+                Cite("Full.StateStatuteCite", "Cal. Civ. Code § 12", "Cal. Civ. Code § 12"),
+                Cite("Full.StateStatuteCite", "Cal. Penal Code § 12", "Cal. Penal Code § 12"),
+                Cite("SectionOnly", "§ 12", "§ 12"),
+            };
+
+            fdcw.trim_short_text();
+
+            Assert.Equal("Cal. Penal Code § 12", fdcw.dtCites[2].shortText);
+        }
+
+        [Fact]
         public void AShortCaseCiteTakesTheNearestFullCiteAtOrBelowItsPageAndPinsOnlyPastIt()
         {
             var word = new WordApplication();
