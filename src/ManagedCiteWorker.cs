@@ -301,9 +301,9 @@ namespace CitrusFunctionality
             isParallel = false;
             parallel = "";
 
-            // Throws if current_format is missing; the else branch below reassigns the value just
+            // Empty if current_format is missing; the else branch below reassigns the value just
             // read.
-            pattern = d_map["current_format"];
+            pattern = d_map.ContainsKey("current_format") ? d_map["current_format"] : "";
             if (pattern.IndexOf("CaseCitation") != -1)
             {
                 bool recurse = true;
@@ -312,8 +312,8 @@ namespace CitrusFunctionality
                     recurse = false;
                     if (d_map.ContainsKey(prefix + "Volume"))
                     {
-                        // Unlike extractXLink, Name is required here and NameAdmin is not used.
-                        string my_str_tmp = d_map[prefix + "Volume"] + " " + d_map[prefix + "Name"];
+                        // As in extractXLink, NameAdmin stands in for a missing Name.
+                        string my_str_tmp = d_map[prefix + "Volume"] + " " + d_map[d_map.ContainsKey(prefix + "Name") ? prefix + "Name" : prefix + "NameAdmin"];
 
                         if (d_map.ContainsKey(prefix + "FirstPage"))
                         {

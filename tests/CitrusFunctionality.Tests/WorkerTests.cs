@@ -24,6 +24,36 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void SetParallelGivesAnEmptyPatternForACiteWithoutFormat()
+        {
+            bool isParallel;
+            string parallel, pattern;
+
+            new ManagedCiteWorker_Dynamic().setParallel("<citation._original_string>Roe v. Wade</citation._original_string>", out isParallel, out parallel, out pattern);
+
+            Assert.Equal("", pattern);
+            Assert.False(isParallel);
+        }
+
+        [Fact]
+        public void SetParallelReadsAnAdministrativeReporterName()
+        {
+            string tagged = "<citation._current_format>Full.CaseCitation</citation._current_format>"
+                + "<citation.key1>Reporter.Volume</citation.key1><citation.value1>5</citation.value1>"
+                + "<citation.key2>Reporter.NameAdmin</citation.key2><citation.value2>N.L.R.B.</citation.value2>"
+                + "<citation.key3>Reporter.NextReporter.Volume</citation.key3><citation.value3>9</citation.value3>"
+                + "<citation.key4>Reporter.NextReporter.NameAdmin</citation.key4><citation.value4>L.R.R.M.</citation.value4>"
+                + "<citation.key5>Reporter.NextReporter.FirstPage</citation.key5><citation.value5>12</citation.value5>";
+            bool isParallel;
+            string parallel, pattern;
+
+            new ManagedCiteWorker_Dynamic().setParallel(tagged, out isParallel, out parallel, out pattern);
+
+            Assert.Equal("Full.CaseCitation", pattern);
+            Assert.Equal("9 L.R.R.M. 12", parallel);
+        }
+
+        [Fact]
         public void ClearDocumentMetadataDeletesOnlyTheListedFieldKindsInTextAndNotes()
         {
             var word = new WordApplication();
