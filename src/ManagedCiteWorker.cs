@@ -141,7 +141,7 @@ namespace CitrusFunctionality
             recurse = true;
             while(recurse)
             {
-                recurse = false;
+                recurse = d_map.ContainsKey(prefix + ".Database");
                 // Walks UnreportedCase, UnreportedCase.Next and so on, but returns at the first
                 // one whose database mentions LEXIS; the pin is the digits after "at" with any
                 // stars.
