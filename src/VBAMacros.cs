@@ -193,7 +193,7 @@ namespace CitrusFunctionality
                      "(?<deyear>.*?)\\|" +
                      "(?<docName>.*?)\\|" +
                      "(?<firstPage>.*?)\\|" +
-                     "(?<cite>.*?)");
+                     "(?<cite>.*)");
 
             Match found = theRegex.Match(str);
 

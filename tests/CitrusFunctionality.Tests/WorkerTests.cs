@@ -54,6 +54,17 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void AnalyzeMetaDataKeepsTheCiteAfterTheFourthPipe()
+        {
+            var vba = new VBAMacros(TestHost.Document(new WordApplication(), "Text."));
+
+            var hash = vba.analyzeMetaData("US|1973|Roe v. Wade|113|410 U.S. 113");
+
+            Assert.Equal("410 U.S. 113", hash["cite"]);
+            Assert.Equal("Wade", hash["second_party"]);
+        }
+
+        [Fact]
         public void ClearDocumentMetadataDeletesOnlyTheListedFieldKindsInTextAndNotes()
         {
             var word = new WordApplication();
