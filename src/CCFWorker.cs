@@ -364,6 +364,7 @@ namespace CitrusFunctionality
             {
                 newOrder.Add(s);
             }
+            citeTypeOrder = newOrder;
         }
 
         public virtual void stitch_sources()

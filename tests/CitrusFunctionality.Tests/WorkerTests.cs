@@ -65,6 +65,18 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void ReplaceCiteTypeOrderSetsTheConfiguredOrder()
+        {
+            var xml = new System.Xml.XmlDocument();
+            xml.LoadXml("<Reconfig><CiteTypeOrder>PsychCase,PsychId</CiteTypeOrder></Reconfig>");
+            var ccfw = new CCFWorker_Dynamic();
+
+            ccfw.replaceCiteTypeOrder(xml.GetElementsByTagName("CiteTypeOrder"));
+
+            Assert.Equal(new[] { "PsychCase", "PsychId" }, ccfw.citeTypeOrder);
+        }
+
+        [Fact]
         public void ClearDocumentMetadataDeletesOnlyTheListedFieldKindsInTextAndNotes()
         {
             var word = new WordApplication();
