@@ -337,7 +337,7 @@ namespace CitrusFunctionality
 
         public virtual void loadAdditionalAssemblies(System.Xml.XmlNodeList xmlList)
         {
-            string[] arrAsm = null;
+            string[] arrAsm = new string[0];
             List<string> addAsms = new List<string>();
 
             foreach (System.Xml.XmlNode node in xmlList)
@@ -352,7 +352,7 @@ namespace CitrusFunctionality
 
         public virtual void replaceCiteTypeOrder(System.Xml.XmlNodeList xmlList)
         {
-            string[] strOrder = null;
+            string[] strOrder = citeTypeOrder.ToArray();
             List<string> newOrder = new List<string>();
 
             foreach (System.Xml.XmlNode node in xmlList)
