@@ -122,7 +122,7 @@ namespace CitrusFunctionality
                 {
                     foreach (CompilerError CompErr in results.Errors)
                     {
-                        MessageBox.Show(" {0}" + CompErr.ToString());
+                        MessageBox.Show(String.Format(" {0}", CompErr.ToString()));
                     }
                 }
                 else

@@ -47,7 +47,7 @@ namespace CitrusFunctionality
 					CompilerResults results = provider.CompileAssemblyFromSource (cp, routines ["CheckQuotes"]);
 					if (results.Errors.Count > 0) {
 						foreach (CompilerError CompErr in results.Errors) {
-							MessageBox.Show (" {0}" + CompErr.ToString ());
+							MessageBox.Show (String.Format (" {0}", CompErr.ToString ()));
 						}
 						retval = null;
 					} else {
