@@ -878,8 +878,8 @@ namespace CitrusFunctionality
         /// <summary>
         /// Collects up to maxNumberOfSentences sentences next to the cite, in the given direction.
         /// The list grows beyond that while the double-quote count is odd, so that an open quote is
-        /// always closed. The first sentence is clipped so it does not reach into the cite, the
-        /// last ends at the cite, and nothing crosses the previous bookmark. On any error it
+        /// always closed. The first sentence is clipped so it does not reach into the cite, looking
+        /// back the last ends at the cite, and nothing crosses the previous bookmark. On any error it
         /// returns an empty list.
         /// </summary>
         private List<Word.Range> extractListOfSentences(Word.Range restOfDoc, int maxNumberOfSentences, Word.Bookmark prevBookmark, Word.Bookmark bmOfCite, SearchDirection d)
@@ -890,10 +890,6 @@ namespace CitrusFunctionality
             }
             try
             {
-                if (d == SearchDirection.Forward)
-                {
-                    return new List<Word.Range>();
-                }
                 int iSentence = 0, stepDirectionAccordingToWordIterator = 0, textEndingValToCheckFor = -1;
 
                 if (d == SearchDirection.Forward)
@@ -1034,11 +1030,12 @@ namespace CitrusFunctionality
                     listOfSentences.Reverse();
                 }
                 //Here we set the expected end to the end of the first cite.
-                if (listOfSentences.Count > 0)
+                if (listOfSentences.Count > 0 && d == SearchDirection.Backward)
                 {
 
                     // The last sentence ends at the cite's start so that the cite text is never
-                    // searched as part of a quote.
+                    // searched as part of a quote. Looking forward, the sentences already start
+                    // past the cite.
                     listOfSentences[listOfSentences.Count - 1].End = tmpbmr.Start;
                     if (listOfSentences[0].Start < textEndingValToCheckFor)
                     {

@@ -149,6 +149,21 @@ namespace CitrusFunctionality.Tests
                 check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
         }
 
+        [Fact]
+        public void AQuoteFollowingACiteInItsSentenceIsFound()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "See Roe v. Wade, 410 U.S. 113, 153 (1973) (holding that \u201cthe right of privacy is broad enough\u201d). Later cases agreed. Roe v. Wade, 410 U.S. 113, 154 (1973)." },
+                153, 154);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] { "PhraseQuote: the right of privacy is broad enough" },
+                check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
+        }
+
         /// <summary>The lexemes that are not black, with their colour.</summary>
         static string Marked(List<Levenshtein.ColorCodedResult> list)
         {
