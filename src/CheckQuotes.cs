@@ -320,6 +320,10 @@ namespace CitrusFunctionality
                                 if (tempQuote.quoteRange.InRange(quote.quoteRange))
                                 {
                                     quoteList.RemoveAt(j);
+                                    if (j < i)
+                                    {
+                                        i--;
+                                    }
                                     j--;
                                 }
                             }

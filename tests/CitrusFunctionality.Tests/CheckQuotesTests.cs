@@ -164,6 +164,23 @@ namespace CitrusFunctionality.Tests
                 check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
         }
 
+        [Fact]
+        public void EachBlockQuoteDropsTheQuotesInsideIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "     The appeal came to the Court from Texas, where a pregnant woman had challenged the state's criminal abortion statutes in a federal court.",
+                "The Court wrote:\n          The Constitution \u201cdoes not explicitly\u201d mention \u201cany right of\u201d\n          privacy.\nRoe v. Wade, 410 U.S. 113, 152 (1973).",
+                "The Court went on to review the history of the abortion laws of the states and of the common law before it turned to the right.",
+                "It added:\n          This \u201cright of privacy\u201d is broad\n          enough to encompass a decision.\nRoe v. Wade, 410 U.S. 113, 153 (1973)." },
+                152, 153);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] { Quotation.QuoteType.BlockQuote, Quotation.QuoteType.BlockQuote }, check.getQuoteList().Select(q => q.quoteType).ToArray());
+        }
+
         /// <summary>The lexemes that are not black, with their colour.</summary>
         static string Marked(List<Levenshtein.ColorCodedResult> list)
         {
