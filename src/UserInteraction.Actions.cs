@@ -78,8 +78,8 @@ namespace CitrusFunctionality
             c.cite.range = c.cite.bm.Range;
             c.cite.type = undoPackage.type;
 
-            // Text written back takes one underline throughout, so the run is set again; it is
-            // known only when it starts the cite, and with no end recorded it reaches the cite's end.
+            // Text written back takes one underline throughout, so the run is set again; with no
+            // end recorded it reaches the cite's end.
             if (rewritten && undoPackage.underStart != -1)
             {
                 rng.Font.Underline = WdUnderline.wdUnderlineNone;

@@ -146,11 +146,12 @@ namespace CitrusFunctionality
                 // character; an empty range reports the font at the insertion point.
                 for (int i = cli.cite.bm.Range.Start + 1; i <= cli.cite.bm.Range.End; i++)
                 {
-                    // Growing the probe range one character at a time and testing its underline
-                    // finds where the single-underlined run starts and stops. underStart stays -1
-                    // when no character of the bookmark is underlined, and then underEnd is left
-                    // untouched.
+                    // Moving a one-character probe range along the bookmark and testing its
+                    // underline finds where the single-underlined run starts and stops. underStart
+                    // stays -1 when no character of the bookmark is underlined, and then underEnd is
+                    // left untouched.
                     rng.End = i;
+                    rng.Start = i - 1;
 
                     if (undoPackage.underStart == -1)
                     {

@@ -147,6 +147,31 @@ namespace CitrusFunctionality.Tests
         }
     
         [Fact]
+        public void UndoPutsBackAnUnderlineThatStartsInsideTheCite()
+        {
+            var word = new WordApplication();
+            WordDocument doc = word.NewDocument();
+            doc.AppendText(WdStoryType.wdMainTextStory, "See ");
+            doc.AppendText(WdStoryType.wdMainTextStory, "Roe v. Wade", underline: true);
+            doc.AppendText(WdStoryType.wdMainTextStory, ", 410 U.S. 113, 153 (1973). Id. at 155.");
+            doc.EndParagraph(WdStoryType.wdMainTextStory);
+            TestHost.HandOver(word);
+
+            Run(doc, f =>
+            {
+                Find<RadioButton>(f, "rdBtnEditMy").PerformClick();
+                Find<TextBox>(f, "txtSuggestion").Text = "See Roe v. Wade, 410 U.S. 113 (1973)";
+                Find<Button>(f, "btnApply").PerformClick();
+                Find<Button>(f, "btnUseThis").PerformClick();
+                Find<Button>(f, "Undo").PerformClick();
+            });
+
+            Assert.Equal("See Roe v. Wade, 410 U.S. 113, 153 (1973). Id. at 155.\r", doc.StoryText(WdStoryType.wdMainTextStory));
+            Assert.Equal(WdUnderline.wdUnderlineNone, doc.Range(0, 4).Font.Underline);
+            Assert.Equal(WdUnderline.wdUnderlineSingle, doc.Range(4, 15).Font.Underline);
+        }
+
+        [Fact]
         public void TheLinksShowTheCaseOfTheCiteAndTheCasesTheServiceFindsForIt()
         {
             var word = new WordApplication();
