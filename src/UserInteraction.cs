@@ -597,12 +597,12 @@ namespace CitrusFunctionality
             if (cli.cite.type == CiteType.managed)
             {
                 cli.cite.range = cli.cite.bm.Range.Duplicate;
-                // Keeps the managed bookmark's name for undo before it is deleted. Unlike the
-                // other edit modes, this mode leaves the cite type unchanged.
+                // Keeps the managed bookmark's name for undo before it is deleted.
                 undoPackage.bmName = cli.cite.bm.Name;
                 cli.cite.bm.Delete();
                 cli.cite.bm = wdApp.ActiveDocument.Bookmarks.Add("Psych_Cite_0" + (++citeCount).ToString(), cli.cite.range); // as citation not yet managed, do not create managed tag yet
             }
+            cli.cite.type = CiteType.suspected;
         }
 
         /// <summary>rdBtnLexisSuggestion event (Click) that shows the Lexis suggestion again
