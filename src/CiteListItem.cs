@@ -104,9 +104,15 @@ namespace CitrusFunctionality
                     lblMain.Font = new Font(lblMain.Font, FontStyle.Regular);
                     break;
             }
-            // A new Click handler is attached on every call, so calling this more than once makes
-            // a single click run LoadFocus that many times.
-            lblMain.Click += (a,b) => LoadFocus();
+            // The header may be rebuilt, so the Click handler is taken off before it is attached:
+            // a single click runs LoadFocus once.
+            lblMain.Click -= lblMain_Click;
+            lblMain.Click += lblMain_Click;
+        }
+
+        private void lblMain_Click(object sender, EventArgs e)
+        {
+            LoadFocus();
         }
 
         /// <summary>

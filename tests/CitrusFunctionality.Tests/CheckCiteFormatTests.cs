@@ -172,6 +172,23 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void OneClickOnTheLabelOfARebuiltItemFocusesItWithoutSelectingTheCite()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "See Roe v. Wade, 410 U.S. 113 (1973).");
+            doc.AddBookmark("Psych_Cite_1", WdStoryType.wdMainTextStory, 4, 36);
+            Bookmark b = doc.Bookmarks.Cast<Bookmark>().Single();
+            var item = new CiteListItem { cite = new CCFCite(new PsychCase { bm = b, range = b.Range }) };
+            item.CreateLabelHeader(new ImageList());
+            item.CreateLabelHeader(new ImageList());
+
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.MainLabel, new object[] { EventArgs.Empty });
+
+            Assert.True(item.focus);
+            Assert.Equal(0, word.Selection.Range.Start);
+        }
+
+        [Fact]
         public void TheLinksShowTheCaseOfTheCiteAndTheCasesTheServiceFindsForIt()
         {
             var word = new WordApplication();
