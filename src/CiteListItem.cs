@@ -53,7 +53,8 @@ namespace CitrusFunctionality
         public CiteListItem()
         {
             InitializeComponent();
-            this.toolTip1 = new System.Windows.Forms.ToolTip();
+            this.components = new System.ComponentModel.Container();
+            this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
          }
         #endregion
         #region Label Management
