@@ -165,12 +165,11 @@ namespace CitrusFunctionality
                 {
                     bookIndex = i;
                 }
-                // Suspected cites more than one position after the last recognized cite point back
-                // to it. The cite right after it, and any cite before the first recognized one,
-                // get no back reference.
+                // Suspected cites after the last recognized cite point back to it. Any cite before
+                // the first recognized one gets no back reference.
                 if(bookIndex != -1       // we've found a casebook cite
                     && c.cite.type == CiteType.suspected    //Could be Id, Short, or Supra
-                    && i - bookIndex > 1)
+                    && i - bookIndex > 0)
                 {
                     c.backRef = Controls[bookIndex] as CiteListItem;
                     // backRef points to the last recognized cite before this one in reading order.

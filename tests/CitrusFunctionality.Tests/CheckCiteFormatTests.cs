@@ -189,6 +189,23 @@ namespace CitrusFunctionality.Tests
         }
 
         [Fact]
+        public void ASuspectedCiteRightAfterARecognizedOneRefersBackToIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "Roe v. Wade, 410 U.S. 113 (1973). Id. at 115.");
+            doc.AddBookmark("Psych_Cite_1", WdStoryType.wdMainTextStory, 0, 32);
+            doc.AddBookmark("Psych_Cite_2", WdStoryType.wdMainTextStory, 34, 44);
+            var list = new MainList(new UserInteraction());
+            var items = doc.Bookmarks.Cast<Bookmark>().Select(b => new CiteListItem { cite = new CCFCite(new PsychCase { bm = b, range = b.Range }) }).ToList();
+            items[0].cite.type = CiteType.recognized;
+
+            list.Add(items[0]);
+            list.Add(items[1]);
+
+            Assert.Same(items[0], items[1].backRef);
+        }
+
+        [Fact]
         public void TheLinksShowTheCaseOfTheCiteAndTheCasesTheServiceFindsForIt()
         {
             var word = new WordApplication();
