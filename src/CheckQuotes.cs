@@ -620,7 +620,7 @@ namespace CitrusFunctionality
                 }
                 if (iparagraph > 1)
                 {
-                    matchOfPossiblyUnnecessaryIndentOnCurrPara = unnecessaryWhiteSpaceRegex.Match(tmpParagraph.Range.Text);
+                    matchOfPossiblyUnnecessaryIndentOnCurrPara = unnecessaryWhiteSpaceRegex.Match(fromStartTobm.Paragraphs[iparagraph - 1].Range.Text);
                     // A previous paragraph ending in ':' is the lead-in to the block, so the walk
                     // stops before it.
                     if (endsWithColon.IsMatch(fromStartTobm.Paragraphs[iparagraph - 1].Range.Text))
