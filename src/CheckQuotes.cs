@@ -748,9 +748,9 @@ namespace CitrusFunctionality
                     switch (irc)
                     {
                         case IgnoreRulesForChars.IgnoreQuotesUsedAsApostrophes:
-                            // currIndex has already been moved past the hit, so the test runs on
-                            // the character after it.
-                            if (isCharBeingUsedAsApostrophe(theString, currIndex))
+                            // currIndex has already been moved past the hit, so the test runs one
+                            // back, on the hit itself.
+                            if (isCharBeingUsedAsApostrophe(theString, currIndex - 1))
                             {
                                 ret--;
                             }
