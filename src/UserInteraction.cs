@@ -146,11 +146,12 @@ namespace CitrusFunctionality
                 // character; an empty range reports the font at the insertion point.
                 for (int i = cli.cite.bm.Range.Start + 1; i <= cli.cite.bm.Range.End; i++)
                 {
-                    // Growing the probe range one character at a time and testing its underline
-                    // finds where the single-underlined run starts and stops. underStart stays -1
-                    // when no character of the bookmark is underlined, and then underEnd is left
-                    // untouched.
+                    // Moving a one-character probe range along the bookmark and testing its
+                    // underline finds where the single-underlined run starts and stops. underStart
+                    // stays -1 when no character of the bookmark is underlined, and then underEnd is
+                    // left untouched.
                     rng.End = i;
+                    rng.Start = i - 1;
 
                     if (undoPackage.underStart == -1)
                     {
@@ -596,12 +597,12 @@ namespace CitrusFunctionality
             if (cli.cite.type == CiteType.managed)
             {
                 cli.cite.range = cli.cite.bm.Range.Duplicate;
-                // Keeps the managed bookmark's name for undo before it is deleted. Unlike the
-                // other edit modes, this mode leaves the cite type unchanged.
+                // Keeps the managed bookmark's name for undo before it is deleted.
                 undoPackage.bmName = cli.cite.bm.Name;
                 cli.cite.bm.Delete();
                 cli.cite.bm = wdApp.ActiveDocument.Bookmarks.Add("Psych_Cite_0" + (++citeCount).ToString(), cli.cite.range); // as citation not yet managed, do not create managed tag yet
             }
+            cli.cite.type = CiteType.suspected;
         }
 
         /// <summary>rdBtnLexisSuggestion event (Click) that shows the Lexis suggestion again

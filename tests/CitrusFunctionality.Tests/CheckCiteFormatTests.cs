@@ -148,6 +148,65 @@ namespace CitrusFunctionality.Tests
         }
     
         [Fact]
+        public void UndoPutsBackAnUnderlineThatStartsInsideTheCite()
+        {
+            var word = new WordApplication();
+            WordDocument doc = word.NewDocument();
+            doc.AppendText(WdStoryType.wdMainTextStory, "See ");
+            doc.AppendText(WdStoryType.wdMainTextStory, "Roe v. Wade", underline: true);
+            doc.AppendText(WdStoryType.wdMainTextStory, ", 410 U.S. 113, 153 (1973). Id. at 155.");
+            doc.EndParagraph(WdStoryType.wdMainTextStory);
+            TestHost.HandOver(word);
+
+            Run(doc, f =>
+            {
+                Find<RadioButton>(f, "rdBtnEditMy").PerformClick();
+                Find<TextBox>(f, "txtSuggestion").Text = "See Roe v. Wade, 410 U.S. 113 (1973)";
+                Find<Button>(f, "btnApply").PerformClick();
+                Find<Button>(f, "btnUseThis").PerformClick();
+                Find<Button>(f, "Undo").PerformClick();
+            });
+
+            Assert.Equal("See Roe v. Wade, 410 U.S. 113, 153 (1973). Id. at 155.\r", doc.StoryText(WdStoryType.wdMainTextStory));
+            Assert.Equal(WdUnderline.wdUnderlineNone, doc.Range(0, 4).Font.Underline);
+            Assert.Equal(WdUnderline.wdUnderlineSingle, doc.Range(4, 15).Font.Underline);
+        }
+
+        [Fact]
+        public void OneClickOnTheLabelOfARebuiltItemFocusesItWithoutSelectingTheCite()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "See Roe v. Wade, 410 U.S. 113 (1973).");
+            doc.AddBookmark("Psych_Cite_1", WdStoryType.wdMainTextStory, 4, 36);
+            Bookmark b = doc.Bookmarks.Cast<Bookmark>().Single();
+            var item = new CiteListItem { cite = new CCFCite(new PsychCase { bm = b, range = b.Range }) };
+            item.CreateLabelHeader(new ImageList());
+            item.CreateLabelHeader(new ImageList());
+
+            typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(item.MainLabel, new object[] { EventArgs.Empty });
+
+            Assert.True(item.focus);
+            Assert.Equal(0, word.Selection.Range.Start);
+        }
+
+        [Fact]
+        public void ASuspectedCiteRightAfterARecognizedOneRefersBackToIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = TestHost.Document(word, "Roe v. Wade, 410 U.S. 113 (1973). Id. at 115.");
+            doc.AddBookmark("Psych_Cite_1", WdStoryType.wdMainTextStory, 0, 32);
+            doc.AddBookmark("Psych_Cite_2", WdStoryType.wdMainTextStory, 34, 44);
+            var list = new MainList(new UserInteraction());
+            var items = doc.Bookmarks.Cast<Bookmark>().Select(b => new CiteListItem { cite = new CCFCite(new PsychCase { bm = b, range = b.Range }) }).ToList();
+            items[0].cite.type = CiteType.recognized;
+
+            list.Add(items[0]);
+            list.Add(items[1]);
+
+            Assert.Same(items[0], items[1].backRef);
+        }
+
+        [Fact]
         public void TheLinksShowTheCaseOfTheCiteAndTheCasesTheServiceFindsForIt()
         {
             var word = new WordApplication();

@@ -149,6 +149,38 @@ namespace CitrusFunctionality.Tests
                 check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
         }
 
+        [Fact]
+        public void AQuoteFollowingACiteInItsSentenceIsFound()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "See Roe v. Wade, 410 U.S. 113, 153 (1973) (holding that \u201cthe right of privacy is broad enough\u201d). Later cases agreed. Roe v. Wade, 410 U.S. 113, 154 (1973)." },
+                153, 154);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] { "PhraseQuote: the right of privacy is broad enough" },
+                check.getQuoteList().Select(q => q.quoteType + ": " + q.userQuote).ToArray());
+        }
+
+        [Fact]
+        public void EachBlockQuoteDropsTheQuotesInsideIt()
+        {
+            var word = new WordApplication();
+            WordDocument doc = Document(word, new[] {
+                "     The appeal came to the Court from Texas, where a pregnant woman had challenged the state's criminal abortion statutes in a federal court.",
+                "The Court wrote:\n          The Constitution \u201cdoes not explicitly\u201d mention \u201cany right of\u201d\n          privacy.\nRoe v. Wade, 410 U.S. 113, 152 (1973).",
+                "The Court went on to review the history of the abortion laws of the states and of the common law before it turned to the right.",
+                "It added:\n          This \u201cright of privacy\u201d is broad\n          enough to encompass a decision.\nRoe v. Wade, 410 U.S. 113, 153 (1973)." },
+                152, 153);
+            var check = new CheckQuotes(doc);
+
+            check.BuildQuoteList();
+
+            Assert.Equal(new[] { Quotation.QuoteType.BlockQuote, Quotation.QuoteType.BlockQuote }, check.getQuoteList().Select(q => q.quoteType).ToArray());
+        }
+
         /// <summary>The lexemes that are not black, with their colour.</summary>
         static string Marked(List<Levenshtein.ColorCodedResult> list)
         {
