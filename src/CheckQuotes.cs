@@ -1117,10 +1117,10 @@ namespace CitrusFunctionality
                             //2) If there is no closing quote (" or ', and the paragraph ends, we need to close the marked quote there, and throw it out.
                             myCurrIndex = oSentence.Text.IndexOfAny(Levenshtein.ARRAY_OF_DOUBLE_QUOTE_CHARS, myCurrIndex);
                             char charAtIndex = ' ';
-                            // Despite its name, this holds true when the character is not being
+                            // This holds true when the character is not being
                             // used as an apostrophe. Only those characters may open or close a
                             // quote.
-                            bool iscurrCharAnApostrophe = !isCharBeingUsedAsApostrophe(oSentence.Text, myCurrIndex);
+                            bool isCurrCharNotAnApostrophe = !isCharBeingUsedAsApostrophe(oSentence.Text, myCurrIndex);
                             if (myCurrIndex >= 0)
                             {
                                 charAtIndex = oSentence.Text[myCurrIndex];
@@ -1153,7 +1153,7 @@ namespace CitrusFunctionality
                                     indexOfEmbeddedDoubleQuotesInsideFoundDoubleQuotes = 0;
                                 }
                             }
-                            if (Levenshtein.is_double_quote(charAtIndex) && !foundBeginningOfDoubleQuote && iscurrCharAnApostrophe != false)
+                            if (Levenshtein.is_double_quote(charAtIndex) && !foundBeginningOfDoubleQuote && isCurrCharNotAnApostrophe != false)
                             {
                                 if (Levenshtein.is_opening_double_quote_only(charAtIndex))
                                 {
@@ -1174,7 +1174,7 @@ namespace CitrusFunctionality
                             {
                                 if (foundBeginningOfDoubleQuote)
                                 {
-                                    if (iscurrCharAnApostrophe != false)
+                                    if (isCurrCharNotAnApostrophe != false)
                                     {
                                         if (Levenshtein.is_closing_double_quote_only(charAtIndex))
                                         {
