@@ -481,8 +481,8 @@ namespace CitrusFunctionality
                                     }
                                 }
                                 //test to see if quote is false positive: found toa hit within the read doc.
-                                int tmpint = System.Text.RegularExpressions.Regex.Matches(aQuote.userQuote, @"[\w" + Levenshtein.left_single_quote + Levenshtein.right_single_quote + @"'-\[\]]+").Count;
-                                if (tmpint < 3)
+                                int wordCount = System.Text.RegularExpressions.Regex.Matches(aQuote.userQuote, @"[\w" + Levenshtein.left_single_quote + Levenshtein.right_single_quote + @"'-\[\]]+").Count;
+                                if (wordCount < 3)
                                 {
                                     quoteIsNotAlreadyInList = false;
                                 }
