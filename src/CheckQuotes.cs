@@ -2079,13 +2079,13 @@ namespace CitrusFunctionality
                         if (cqd.cbBxReview.SelectedItem.ToString().Equals("Conflicting quotes only"))
                         {
                             //This loops goes until it either finds a False Positive or reaches the end of the list.
-                            bool tmpB = true;
+                            bool keepSkipping = true;
                             // if quoteList count is less than one just don't do it
                             if (quoteList.Count < 1)
                             {
                                 return;
                             }
-                            while (curr_quote_index < quoteList.Count && tmpB)
+                            while (curr_quote_index < quoteList.Count && keepSkipping)
                             {
                                 if (curr_quote_index + 1 >= quoteList.Count)
                                 {
@@ -2096,8 +2096,8 @@ namespace CitrusFunctionality
                                 //String has changed with new Levenshtein distance
                                 if (quoteList[curr_quote_index].isInvalidQuoteByComparison(false) == true)
                                 {
-                                    tmpB = checkWhitespaceOnlyDiffReportIfDifferences();
-                                    if (tmpB == false)
+                                    keepSkipping = checkWhitespaceOnlyDiffReportIfDifferences();
+                                    if (keepSkipping == false)
                                     {
                                         updateQuotesbool = true;
                                         break;
