@@ -1551,18 +1551,18 @@ namespace CitrusFunctionality
                 //  so we remove leading zeros and try again.
                 for (int xlinkTry = 1; xlinkTry <= 2; xlinkTry++)
                 {
-                    string tmpVal1 = "";
+                    string xlinkPattern = "";
                     if (xlinkTry == 1)
                     {
                         // Regex.Escape turns a space into "\ ", so replacing " " with "s*" yields
                         // "\s*" and lets any whitespace match.
-                        tmpVal1 = Regex.Escape(xlink).Replace(" ", @"s*"); ;
+                        xlinkPattern = Regex.Escape(xlink).Replace(" ", @"s*"); ;
                     }
                     else
                     {
-                        tmpVal1 = Regex.Escape(Regex.Replace(xlink, @"(\b)0+(\d+)", "$1$2"));
+                        xlinkPattern = Regex.Escape(Regex.Replace(xlink, @"(\b)0+(\d+)", "$1$2"));
                     }
-                    string expr = "H2\">\\s*" + tmpVal1 + @",\s*(\*+)";
+                    string expr = "H2\">\\s*" + xlinkPattern + @",\s*(\*+)";
                     Match m = Regex.Match(text, expr, RegexOptions.IgnoreCase);
                     if (m.Success)
                     {
