@@ -590,12 +590,12 @@ namespace CitrusFunctionality
             int iparagraph = fromStartTobm.Paragraphs.Count;
             // Only the first 20 characters are tested for 3+ leading spaces. Shorter paragraphs
             // use their full length so that Substring stays in bounds.
-            int toA = 20;
+            int lengthToTest = 20;
             if (fromStartTobm.Paragraphs[iparagraph].Range.Text.Length < 20)
             {
-                toA = fromStartTobm.Paragraphs[iparagraph].Range.Text.Length;
+                lengthToTest = fromStartTobm.Paragraphs[iparagraph].Range.Text.Length;
             }
-            Match matchOfPossiblyUnnecessaryIndentOnCurrPara = unnecessaryWhiteSpaceRegex.Match(fromStartTobm.Paragraphs[iparagraph].Range.Text.Substring(0, toA));
+            Match matchOfPossiblyUnnecessaryIndentOnCurrPara = unnecessaryWhiteSpaceRegex.Match(fromStartTobm.Paragraphs[iparagraph].Range.Text.Substring(0, lengthToTest));
             // Needs at least two paragraphs after the bookmark, so that Paragraphs[2] exists
             // before it is compared with the first.
             bool forceTextToBeIndented = startOfbmToEnd.Paragraphs.Count > 1 && startOfbmToEnd.Paragraphs[1].LeftIndent > startOfbmToEnd.Paragraphs[2].LeftIndent;
