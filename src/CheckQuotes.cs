@@ -1368,7 +1368,7 @@ namespace CitrusFunctionality
                 int whatPageRightOfBestFuzz = quoteToDo.whichPage(lFuzz + rightOfBestFuzz);
                 // A cost of 10 or more on the page is retried against the whole case text. The
                 // cheaper of the two matches wins, which catches quotes cited to the wrong page.
-                if (putBackFuzz >= 10)// 10 Is a random whatPage that we switch to find_matchPutBack because we have found enough false positives that this helps cut those down.
+                if (putBackFuzz >= 10)// 10 Is a random number that we switch to find_matchPutBack because we have found enough false positives that this helps cut those down.
                 {
                     int putBackCost;
                     string caseTextFromProduct = "";
