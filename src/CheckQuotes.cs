@@ -2416,8 +2416,8 @@ namespace CitrusFunctionality
             string retText = theText;
             if (!replaceWithNullCharacters)
             {
-                char SectionGraphic = '¬';
-                retText = theText.Replace(MSWordSpecChar, SectionGraphic);
+                char SpecCharGraphic = '¬';
+                retText = theText.Replace(MSWordSpecChar, SpecCharGraphic);
             }
             else
             {
@@ -2428,8 +2428,8 @@ namespace CitrusFunctionality
         private string putBackSpecialCharEquivFromMSWord(string theText)
         {
             char MSWordSpecChar = Convert.ToChar(31);
-            char SectionGraphic = '¬';
-            return theText.Replace(SectionGraphic, MSWordSpecChar);
+            char SpecCharGraphic = '¬';
+            return theText.Replace(SpecCharGraphic, MSWordSpecChar);
         }
 
         /// <summary>
