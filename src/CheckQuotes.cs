@@ -715,8 +715,7 @@ namespace CitrusFunctionality
             }
             cite.xlink = browserIDandCite;
             cite.citationPin = citationPin;
-            Quotation aQuote = new Quotation(quoteRange.Text, quoteRange, cite);
-            return aQuote;
+            return new Quotation(quoteRange.Text, quoteRange, cite);
         }
 		/// <summary>
 		/// Inclusive at both ends. For a range 10..20, the values 10 and 20 are inside and 21 is
