@@ -1008,7 +1008,7 @@ namespace CitrusFunctionality
                 {
                     int newEnd = this.range.End;
                     char last = this.range.Text[this.range.Text.Length - 1];
-                    while (last == 0xA0 || last == ' ')
+                    while (last == NON_BREAKING_SPACE || last == ' ')
                     {
                         this.range.End += 1;
                         last = this.range.Text[this.range.Text.Length - 1];
