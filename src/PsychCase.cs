@@ -309,8 +309,8 @@ namespace CitrusFunctionality
             int cleanStart;
             Regex cleanup;
             Match m;
-            string oldProperty;
-            string property;
+            string oldVolume;
+            string cncKey;
             string test;
             if (noReporter)
             {
@@ -324,13 +324,13 @@ namespace CitrusFunctionality
                 foreach (KeyValuePair<string, string> n in caseNameContext)
                 {
                     Debug.WriteLine("Key=" + n.Key + ", Value=" + n.Value);
-                    property = n.Key;
-                    m = cleanup.Match(property);
+                    cncKey = n.Key;
+                    m = cleanup.Match(cncKey);
                     if (!m.Success)
                     {
                         continue;
                     }
-                    oldProperty = this.elements["volume"];
+                    oldVolume = this.elements["volume"];
                     oldReporter = this.elements["reporter"];
                     this.elements["volume"] = m.Result("$1");
                     this.elements["reporter"] = m.Result("$2");
@@ -357,7 +357,7 @@ namespace CitrusFunctionality
                     // reporter elements go back to what they were before.
                     if (this.range.Start > start)
                     {
-                        this.elements["volume"] = oldProperty;
+                        this.elements["volume"] = oldVolume;
                         this.elements["reporter"] = oldReporter;
                     }
                     else if (this.range.Text != null && !this.range.Text.StartsWith("Id.") &&
