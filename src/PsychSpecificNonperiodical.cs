@@ -47,7 +47,7 @@ namespace CitrusFunctionality
             int maxlen = 0;
             FileInfo theFile;
             // The ".bin" suffix is always appended, so the file read is the binary form and the
-            // branch at 69 is always taken.
+            // branch below is always taken.
             string filePath = System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData) + "\\ZalsaRen\\Misc\\" + fName + ".bin";
             theFile = new FileInfo(filePath);
             if (!theFile.Exists)
