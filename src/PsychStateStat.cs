@@ -121,9 +121,9 @@ namespace CitrusFunctionality
                     + DASH_PACKAGE
                     + "])+", true);
             Regex state_only = new Regex(elements["state"] + "[, \\u00A0]+\\d+\\s*");
-            Regex rc56 = new Regex(@"(" + section + @")\s*[0-9][^\s]*", RegexOptions.IgnoreCase);
+            Regex section_number = new Regex(@"(" + section + @")\s*[0-9][^\s]*", RegexOptions.IgnoreCase);
             Regex who_cares = new Regex(@"(rev\.?(ised)?|code|ann\.?(otated)?|stats?\.?(utes?)?|laws?)", RegexOptions.IgnoreCase);
-            Match m = rc56.Match(range.Text);
+            Match m = section_number.Match(range.Text);
             Match statute = who_cares.Match(elements["statute_description"]);
             if (state_only.Match(range.Text).Success || !m.Success || !statute.Success)
                 return false;
