@@ -79,7 +79,7 @@ string[] code_subject_file_names = {
                 + @"))";
 
             string sectionNum = @"(?:(?<![0-9A-Za-z])[0-9][0-9a-zA-Z]*(?:[\." + PsychCite.DASH_PACKAGE + "/:][0-9a-zA-Z]+)*)";
-            string num2 = @"(?:(?:(?:\s*[\(\[]" + numSep + @"[\]\)])+|\s*"
+            string chainedSectionNum = @"(?:(?:(?:\s*[\(\[]" + numSep + @"[\]\)])+|\s*"
                 + sectionNum
                 + @"))";
 
@@ -87,7 +87,7 @@ string[] code_subject_file_names = {
             // subdivisions and parenthesized parts; populate reads it as section_number.
             section_part = @"(?:\bsections?|\bsecs?\.?|" + PsychCite.SECTION_SYMBOL + PsychCite.SECTION_SYMBOL + @"?" +
             @")\s*(?<section>" + sectionNum +
-            @"(?:\s*\bet\s*seq\.?)?(?:,?\s*(?:&|\band\b)?\s*(?:" + num2
+            @"(?:\s*\bet\s*seq\.?)?(?:,?\s*(?:&|\band\b)?\s*(?:" + chainedSectionNum
             + "|(?:(?:(?:\\bto\\b|" + PsychCite.DASH_PACKAGE + @")(?:\s*\bsubd(?:ivision)?s?\.?)?)"
             + "|(?:\\s*\\bsubd(?:ivision)?s?\\.?))"
                 + paragraph + @"))*)";
