@@ -58,8 +58,7 @@ namespace CitrusFunctionality
 						};
 
 						ConstructorInfo ci = type.GetConstructor (parampasstype);
-						object ret = ci.Invoke (new object [] { oDoc });
-						retval = ret;
+						retval = ci.Invoke (new object [] { oDoc });
 					}
 
 				} else {
