@@ -224,7 +224,7 @@ namespace CitrusFunctionality
                 {
                     procRuleNumber = procRuleNumber.Substring(0, idx);
                 }
-                tabName = d_map["ProcRules"] + procRuleNumber.ToString();
+                tabName = d_map["ProcRules"] + procRuleNumber;
                 PostProcessSearchTerm(ref tabName);
 
                 return tabName;
