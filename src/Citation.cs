@@ -570,7 +570,7 @@ namespace CitrusFunctionality
             {
                 // Failures are only reported; whatever suggestions were added before the exception
                 // are kept.
-                PhoneHQ phonehq = new PhoneHQ(("Citation::GenerateSuggestions|" + (ex.Message + " || " + ex.StackTrace + " || " + fullCite)), ex.GetType().ToString());
+                new PhoneHQ(("Citation::GenerateSuggestions|" + (ex.Message + " || " + ex.StackTrace + " || " + fullCite)), ex.GetType().ToString());
             }
         }
 
