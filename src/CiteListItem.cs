@@ -144,11 +144,11 @@ namespace CitrusFunctionality
             this.focus = true;
 
             if (StateChanged != null)
-                StateChanged(this, (EventArgs)null);
+                StateChanged(this, null);
             // ObtainedFocus is raised only here, never from ReleaseFocus, so it marks gaining
             // focus alone.
             if (ObtainedFocus != null)
-                ObtainedFocus(this, (EventArgs)null);
+                ObtainedFocus(this, null);
         }
 
         /// <summary>
@@ -174,7 +174,7 @@ namespace CitrusFunctionality
             this.focus = false;
 
             if (StateChanged != null)
-                StateChanged(this, (EventArgs)null);
+                StateChanged(this, null);
         }
 
         /// <summary>
