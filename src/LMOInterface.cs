@@ -41,7 +41,7 @@ namespace CitrusFunctionality
 
             if (cache.ContainsKey(k))
             {
-                retVal = (string)cache[k.ToString()];
+                retVal = cache[k];
             }
             else
             {
@@ -56,7 +56,7 @@ namespace CitrusFunctionality
                     // The comparison is exact and case-sensitive. Only a response other than the
                     // literal NoDocumentFound string is cached on this path.
                     response = normalizeDecisionDate(response);
-                    cache[k.ToString()] = response;
+                    cache[k] = response;
                     retVal = response;
 
                     return;
@@ -69,7 +69,7 @@ namespace CitrusFunctionality
                 // uses the mapped one. The fallback result is cached too, so later calls with the
                 // same key never reach either lookup.
                 retVal = normalizeDecisionDate(extractDataFromDoc(foundDoc, volume + " " + tempReporter, volume, reporter, page));
-                cache[k.ToString()] = retVal;
+                cache[k] = retVal;
             }
         }
 
