@@ -35,13 +35,13 @@ namespace CitrusFunctionality
 
             // The key joins the parts with no separator, so volume "410", reporter "U.S." and page
             // "113" give "410U.S.113".
-            string k = volume + tempReporter + page;
+            string cacheKey = volume + tempReporter + page;
             // Four placeholder fields, returned if nothing below assigns retVal.
             retVal = "*NO*|*NO*|*NO*|*NO*";
 
-            if (cache.ContainsKey(k))
+            if (cache.ContainsKey(cacheKey))
             {
-                retVal = cache[k];
+                retVal = cache[cacheKey];
             }
             else
             {
@@ -56,7 +56,7 @@ namespace CitrusFunctionality
                     // The comparison is exact and case-sensitive. Only a response other than the
                     // literal NoDocumentFound string is cached on this path.
                     response = normalizeDecisionDate(response);
-                    cache[k] = response;
+                    cache[cacheKey] = response;
                     retVal = response;
 
                     return;
@@ -69,7 +69,7 @@ namespace CitrusFunctionality
                 // uses the mapped one. The fallback result is cached too, so later calls with the
                 // same key never reach either lookup.
                 retVal = normalizeDecisionDate(extractDataFromDoc(foundDoc, volume + " " + tempReporter, volume, reporter, page));
-                cache[k] = retVal;
+                cache[cacheKey] = retVal;
             }
         }
 
