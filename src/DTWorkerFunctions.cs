@@ -242,10 +242,10 @@ namespace CitrusFunctionality
 
             // Bubble sort by readOrderIndex, with the bookmark start position breaking ties. Equal
             // entries are never swapped, so the sort is stable.
-            bool b = true;
+            bool swapped = true;
             do
             {
-                b = false;
+                swapped = false;
                 for (int i = 1; i < dtCites.Count; i++)
                 {
                     long last = dtCites[i - 1].readOrderIndex;
@@ -255,11 +255,11 @@ namespace CitrusFunctionality
                         DocToolsCite d = dtCites[i - 1];
                         dtCites[i - 1] = dtCites[i];
                         dtCites[i] = d;
-                        b = true;
+                        swapped = true;
                     }
                 }
             }
-            while (b);
+            while (swapped);
         }
 
         ///
