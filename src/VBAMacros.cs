@@ -102,12 +102,12 @@ namespace CitrusFunctionality
                     // Running the macro can mark the document as changed. Restoring Saved
                     // afterwards keeps Word from prompting to save a document the user never
                     // edited.
-                    Boolean isSafedocument = wdApp.ActiveDocument.Saved;
+                    Boolean wasSaved = wdApp.ActiveDocument.Saved;
                     // Run takes the macro name plus 30 optional arguments. Each unused argument is
                     // passed as Missing.Value.
                     wdApp.Run("Citrus.ThisDocument.DoStartupInit", System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value, System.Reflection.Missing.Value);
 
-                    wdApp.ActiveDocument.Saved = isSafedocument;
+                    wdApp.ActiveDocument.Saved = wasSaved;
                 }
                 else
                 {
