@@ -324,8 +324,7 @@ namespace CitrusFunctionality
             // GetActiveObject throws if Word is not running.
             if (wdApp == null)
             {
-                Object temp = System.Runtime.InteropServices.Marshal.GetActiveObject("Word.Application");
-                wdApp = (Microsoft.Office.Interop.Word.Application)temp;
+                wdApp = (Microsoft.Office.Interop.Word.Application)System.Runtime.InteropServices.Marshal.GetActiveObject("Word.Application");
             }
 
             wdApp.GetType().InvokeMember("Run", System.Reflection.BindingFlags.InvokeMethod, Type.DefaultBinder, wdApp, new object[] { "UpdatePreferences", XMLString });
