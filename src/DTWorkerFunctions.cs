@@ -63,8 +63,6 @@ namespace CitrusFunctionality
         {
             foreach (PsychCite p in citeList)
             {
-                DocToolsCite ddc;
-                ddc = new DocToolsCite();
                 // Suspected cites are appended after the bookmark cites, so populate_psych_cite
                 // can search every cite already in dtCites, including earlier suspected ones.
                 dtCites.Add(populate_psych_cite(p));
