@@ -63,8 +63,6 @@ namespace CitrusFunctionality
         {
             foreach (PsychCite p in citeList)
             {
-                DocToolsCite ddc;
-                ddc = new DocToolsCite();
                 // Suspected cites are appended after the bookmark cites, so populate_psych_cite
                 // can search every cite already in dtCites, including earlier suspected ones.
                 dtCites.Add(populate_psych_cite(p));
@@ -242,10 +240,10 @@ namespace CitrusFunctionality
 
             // Bubble sort by readOrderIndex, with the bookmark start position breaking ties. Equal
             // entries are never swapped, so the sort is stable.
-            bool b = true;
+            bool swapped = true;
             do
             {
-                b = false;
+                swapped = false;
                 for (int i = 1; i < dtCites.Count; i++)
                 {
                     long last = dtCites[i - 1].readOrderIndex;
@@ -255,11 +253,11 @@ namespace CitrusFunctionality
                         DocToolsCite d = dtCites[i - 1];
                         dtCites[i - 1] = dtCites[i];
                         dtCites[i] = d;
-                        b = true;
+                        swapped = true;
                     }
                 }
             }
-            while (b);
+            while (swapped);
         }
 
         ///
