@@ -2411,7 +2411,7 @@ namespace CitrusFunctionality
         /// </summary>
         private string replaceMSWordSpecChar(string theText, bool replaceWithNullCharacters)
         {
-            char MSWordSpecChar = Convert.ToChar(31);
+            char MSWordSpecChar = PsychCite.GRAPHIC_HYPHEN;
             string retText = theText;
             if (!replaceWithNullCharacters)
             {
@@ -2426,7 +2426,7 @@ namespace CitrusFunctionality
         }
         private string putBackSpecialCharEquivFromMSWord(string theText)
         {
-            char MSWordSpecChar = Convert.ToChar(31);
+            char MSWordSpecChar = PsychCite.GRAPHIC_HYPHEN;
             char SpecCharGraphic = '¬';
             return theText.Replace(SpecCharGraphic, MSWordSpecChar);
         }
