@@ -143,7 +143,7 @@ namespace CitrusFunctionality
         /// </summary>
         public string extractDataFromDoc(String str, String searchTerm, String volume, String reporter, String page)
         {
-            Regex headerCaseNoteRegEx = new Regex("this\\.ajuri=\"(.+?)\"");
+            Regex headerCourtRegEx = new Regex("this\\.ajuri=\"(.+?)\"");
             Regex headerTitleRegEx = new Regex("this\\.docName=\"(.+?)\"");
             Regex headerDecYearRegEx = new Regex("this\\.deyear=\"(.+?)\"");
             Regex headerCiteRegEx = new Regex("this\\.cite=\"(.+?)\"");
@@ -172,9 +172,9 @@ namespace CitrusFunctionality
             String firstPageCite = "*NO*";
             String documentPages = "*NO*";
 
-            if (headerCaseNoteRegEx.Match(str).Success)
+            if (headerCourtRegEx.Match(str).Success)
             {
-                court = headerCaseNoteRegEx.Match(str).Result("$1");
+                court = headerCourtRegEx.Match(str).Result("$1");
             }
             if (headerDecYearRegEx.Match(str).Success)
             {
